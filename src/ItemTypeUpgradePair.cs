@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Upgrade item with PairKey naming its counterpart.
+/// </summary>
+[Serializable]
+public class ItemTypeUpgradePair : ItemTypeWithEffects {
+    
+    public string PairKey;
+}
