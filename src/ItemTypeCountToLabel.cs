@@ -1,5 +1,5 @@
 using ElvaRen.Framework;
-using ElvaRen.Messages.CommerceMessages;
+using static ElvaRen.Messages.CommerceMessages;
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -37,8 +37,7 @@ public class LabelSectionInfo : MonoBehaviour
 			stringBuilder.Length = 0;
 			stringBuilder.Append("Sec: ");
 			stringBuilder.Append(lastSection);
-			// No space is appended before "diff: ", so it runs directly onto the section name.
-			stringBuilder.Append("diff: ");
+			stringBuilder.Append(" diff: ");
 			stringBuilder.Append(lastDifficulty.ToString());
 			stringBuilder.Append("/");
 			stringBuilder.Append((GameFlow.currentSprint.GameplayStartDuration + GameFlow.currentSprint.totalDuration).ToString());

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Splits a mesh into pieces whose triangles are joined through shared edges; each piece is
@@ -87,8 +86,8 @@ public sealed class MeshElementGroup
 		}
 
 		var triangleGroups = new List< List< int > >(0);
-		// Seeds each group from a linked triangle that is not yet grouped; triangles with no links
-		// are never seeded and drop out of every element.
+		// Seeds each group from the first triangle not yet grouped, so a triangle that shares no
+		// edge becomes an element of its own.
 		while (true)
 		{
 			int         ic = 0;
@@ -96,16 +95,10 @@ public sealed class MeshElementGroup
 			List< int > group = new List< int >(0);
 			for (i = 0; i < _triangleList.Count && detected == false; i++)
 			{
-				triangle_t tri_0 = _triangleList[i];
-				for (int j = 0; j < tri_0.links.Count && detected == false; j++)
-				{
-					int id_1 = tri_0.links[j];
-					triangle_t tri_1 = _triangleList[id_1];
-					if (tri_1.isGrouped)
-						continue;
-					ic = id_1;
-					detected = true;
-				}
+				if (_triangleList[i].isGrouped)
+					continue;
+				ic = i;
+				detected = true;
 			}
 
 			if (detected == false) break;

@@ -20,8 +20,7 @@ public class MeshUtilities
 	}   // END of triangle_t
 
 	/// <summary>
-	/// Static and never cleared, so every call to SplitIntoSubmeshes appends to triangles left by
-	/// earlier calls.
+	/// Static, so SplitIntoSubmeshes clears it before filling it with the mesh it splits.
 	/// </summary>
 	private static readonly List< triangle_t >  triangleList = new List< triangle_t >(0);
 
@@ -213,6 +212,7 @@ public class MeshUtilities
 	{
 		int i;
 
+		triangleList.Clear();
 		// Builds one entry per triangle; the index array length must be a multiple of three.
 		for (i = 0; i < sourceMesh.triangles.Length; i += 3)
 		{
@@ -251,16 +251,10 @@ public class MeshUtilities
 			List< int > group = new List< int >(0);
 			for (i = 0; i < triangleList.Count && detected == false; i++)
 			{
-				triangle_t tri_0 = triangleList[i];
-				for (int j = 0; j < tri_0.links.Count && detected == false; j++)
-				{
-					int id_1 = tri_0.links[j];
-					triangle_t tri_1 = triangleList[id_1];
-					if (tri_1.isGrouped)
-						continue;
-					ic = id_1;
-					detected = true;
-				}
+				if (triangleList[i].isGrouped)
+					continue;
+				ic = i;
+				detected = true;
 			}
 
 			if (detected == false) break;

@@ -22,28 +22,24 @@ public class OwnedItemFilter : RuleSetFilter
     {
         if (_option == Option.AllowIfAllOwned || _option == Option.AllowIfAnyOwned)
         {
-            // Returns on the first listed item that is not owned; an empty list passes.
+            // All: fails at the first listed item that is not owned. Any: passes at the first owned
+            // one. An empty list passes.
             for (int i = 0; i < _items.Count; i++)
             {
-                if (IdentityHandler.Vault.Has(_items[i].Key) == false)
-                    return false;
-
-                if (_option == Option.AllowIfAnyOwned)
-                    return true;
+                if (IdentityHandler.Vault.Has(_items[i].Key) == (_option == Option.AllowIfAnyOwned))
+                    return _option == Option.AllowIfAnyOwned;
             }
-            return true;
+            return _option == Option.AllowIfAllOwned || _items.Count == 0;
         }else
         {
-            // Returns on the first listed item that is owned; an empty list passes.
+            // All: fails at the first listed item that is owned. Any: passes at the first one not
+            // owned. An empty list passes.
             for(int i = 0; i < _items.Count; i++)
             {
-                if (IdentityHandler.Vault.Has(_items[i].Key))
-                    return false;
-
-                if (_option == Option.AllowIfAnyNotOwned)
-                    return true;
+                if (IdentityHandler.Vault.Has(_items[i].Key) != (_option == Option.AllowIfAnyNotOwned))
+                    return _option == Option.AllowIfAnyNotOwned;
             }
-            return true;
+            return _option == Option.AllowIfAllNotOwned || _items.Count == 0;
         }
     }
 }

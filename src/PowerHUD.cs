@@ -1,7 +1,6 @@
 using ElvaRen.Framework;
-using ElvaRen.FrameworkCode.Fabric.Infrastructure;
 using ElvaRen.LevelSections;
-using ElvaRen.Messages.CommerceMessages;
+using static ElvaRen.Messages.CommerceMessages;
 using ElvaRen.Messages.Fabric;
 using ElvaRen.Messages.Tentacles2Touch.InputMessages;
 using ElvaRen.Messages.Tentacles2Touch.LemmyMessages;

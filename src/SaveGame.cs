@@ -6,7 +6,7 @@ using JsonFx.Json;
 
 using ElvaRen.Framework;
 using ElvaRen.Tentacles2Touch;
-using Core;
+using static Core;
 
 using Assets.Code.Framework.Social;
 

@@ -4,7 +4,7 @@ using System.Linq;
 
 using ElvaRen.Framework;
 using ElvaRen.Messages;
-using ElvaRen.Messages.CommerceMessages;
+using static ElvaRen.Messages.CommerceMessages;
 using ElvaRen.Messages.Tentacles2Touch.IdentityMessages;
 using ElvaRen.Messages.Tentacles2Touch.SessionMessages;
 using ElvaRen.Messages.Tentacles2Touch.SocialMessages;

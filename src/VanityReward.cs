@@ -68,9 +68,8 @@ public class VanityReward : BaseReward
 		}
 		else
 		{
-			// The credited amount is the midpoint of the price range, not payoutValue, e.g. prices
-			// 100 to 300 credit 200. The cast truncates any fraction.
-			IdentityHandler.Vault.Credit(reason, (uint)(PriceMin + ((PriceMax - PriceMin) / 2.0f)));
+			// Credits the payoutValue coins that GenerateReward showed.
+			IdentityHandler.Vault.Credit(reason, (uint)payoutValue);
 		}
 	}
 

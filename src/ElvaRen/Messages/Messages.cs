@@ -135,6 +135,13 @@ namespace ElvaRen.Messages
             }
         }
 
+        /// <summary>
+        /// Sent after every change to the vault's coins or items.
+        /// </summary>
+        public struct VaultChanged : Message
+        {
+        }
+
         public struct OfflineSyncCredit : Message
         {
             public readonly int Amount;

@@ -1,5 +1,5 @@
 using ElvaRen.Framework;
-using ElvaRen.Messages.CommerceMessages;
+using static ElvaRen.Messages.CommerceMessages;
 using ElvaRen.Messages.Tentacles2Touch.WindowsMessages;
 using System;
 using System.Collections.Generic;
@@ -357,7 +357,7 @@ namespace ElvaRen.Tentacles2Touch
 
 		private void OnIAPPurchaseDone(IAPPurchaseDone message)
 		{
-			if (message.Status == IAPPurchaseDone.PurchaseStatus.Done)
+			if (message.Status == IAPPurchaseDone.PurchaseStatus.Success)
 			{
 				// Gold offers credit their quantity as paid coins. Other offers are given as
 				// items.

@@ -1,0 +1,10 @@
+namespace Assets.Code.Framework.Social
+{
+	public enum SocialAccount
+	{
+		None,
+		Facebook,
+		GooglePlay,
+		XBoxLive
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An icon in a UI atlas.
+/// </summary>
+public class AtlasIcon : ScriptableObject
+{
+}

@@ -1,0 +1,5 @@
+public enum GameMode
+{
+	Campaign,
+	EndlessRunner
+}

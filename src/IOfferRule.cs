@@ -1,0 +1,6 @@
+/// <summary>
+/// A rule the pit-stop shop picks its offers by.
+/// </summary>
+public interface IOfferRule
+{
+}

@@ -1,0 +1,6 @@
+public enum LemmyPower
+{
+	PowerBomb,
+	PowerShield,
+	AutoClaw
+}

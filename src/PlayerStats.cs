@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class PlayerStats
+{
+	public int MostEyesEatenInRun;
+}

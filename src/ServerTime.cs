@@ -1,0 +1,32 @@
+using System;
+using ElvaRen.Framework;
+
+/// <summary>
+/// The game server's clock, asked for when made and on UpdateServerTime. TimeDifference is how far
+/// the server is ahead of this device.
+/// </summary>
+public class ServerTime : MonoSingleton<ServerTime>
+{
+	public bool HasServerTime { get; private set; }
+	public DateTime LastServerTime { get; private set; }
+	public TimeSpan TimeDifference { get; private set; }
+
+	protected override void Awake()
+	{
+		base.Awake();
+		UpdateServerTime(null);
+	}
+
+	public void UpdateServerTime(Action<bool, DateTime> callback)
+	{
+		DateTime serverTime;
+		bool success = MonoSingleton<BrainCloudHelper>.Instance.GetServerTime(out serverTime);
+		if (success)
+		{
+			HasServerTime = true;
+			LastServerTime = serverTime;
+			TimeDifference = serverTime.ToLocalTime() - DateTime.Now;
+		}
+		if (callback != null) callback(success, serverTime);
+	}
+}
