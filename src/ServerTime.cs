@@ -1,9 +1,10 @@
 using System;
+using System.Collections;
 using ElvaRen.Framework;
 
 /// <summary>
-/// The game server's clock, asked for when made and on UpdateServerTime. TimeDifference is how far
-/// the server is ahead of this device.
+/// The game server's clock, asked for when made and on UpdateServerTime; an answer comes a frame
+/// later. TimeDifference is how far the server is ahead of this device.
 /// </summary>
 public class ServerTime : MonoSingleton<ServerTime>
 {
@@ -19,6 +20,12 @@ public class ServerTime : MonoSingleton<ServerTime>
 
 	public void UpdateServerTime(Action<bool, DateTime> callback)
 	{
+		StartCoroutine(Request(callback));
+	}
+
+	private IEnumerator Request(Action<bool, DateTime> callback)
+	{
+		yield return null;
 		DateTime serverTime;
 		bool success = MonoSingleton<BrainCloudHelper>.Instance.GetServerTime(out serverTime);
 		if (success)
