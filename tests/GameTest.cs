@@ -68,6 +68,24 @@ public abstract class GameTest : IDisposable
 		return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 	}
 
+	/// <summary>
+	/// A component set up as a scene holds it: its fields are set before it wakes.
+	/// </summary>
+	protected static T Make<T>(Action<T> setUp) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
+		setUp(component);
+		go.SetActive(true);
+		return component;
+	}
+
+	protected static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

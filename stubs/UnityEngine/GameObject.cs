@@ -252,7 +252,7 @@ namespace UnityEngine
 				Engine.Call(this, "Awake");
 				if (destroyed || !gameObject.activeInHierarchy) return;
 			}
-			if (!enabledSelf || live == value) return;
+			if (value && !enabledSelf || live == value) return;
 			live = value;
 			Engine.Call(this, value ? "OnEnable" : "OnDisable");
 		}
