@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Ads;
@@ -22,8 +23,14 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+	/// <summary>
+	/// What the game logged, from the start of the test.
+	/// </summary>
+	protected readonly List<string> Logged = new List<string>();
+
 	protected GameTest()
 	{
+		Application.logMessageReceived += Record;
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
 		GameServer.SetReachableForTest(true);
 		UnityPurchasing.SetPaidForTest(false);
@@ -86,8 +93,14 @@ public abstract class GameTest : IDisposable
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
+	private void Record(string text, string stackTrace, LogType type)
+	{
+		Logged.Add(text);
+	}
+
 	public void Dispose()
 	{
+		Application.logMessageReceived -= Record;
 		Engine.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);

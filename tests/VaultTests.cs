@@ -59,13 +59,10 @@ public class VaultTests : GameTest
 		Assert.Equal(0, changes);
 		Assert.Equal(1, Vault.Count("EyeDefault"));
 
-		var errors = new List<string>();
-		Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
-		Application.logMessageReceived += log;
+		Logged.Clear();
 		Vault.Consume("", 1);
 		Vault.Consume("ReviveToken", 0);
-		Application.logMessageReceived -= log;
-		Assert.Equal(new[] { "Cannot consume a null item", "Cannot consume less than one item" }, errors);
+		Assert.Equal(new[] { "Cannot consume a null item", "Cannot consume less than one item" }, Logged);
 	}
 
 	[Fact]
