@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.Linq;
+using ElvaRen.Tentacles2Touch;
+using UnityEngine;
+using Xunit;
+
+public class MeshTests : GameTest
+{
+	/// <summary>
+	/// Unit quads in the xy plane, facing +z, one per x offset; extra adds a lone triangle at x = 20.
+	/// </summary>
+	private static Mesh Quads(bool extra, params float[] xs)
+	{
+		var vertices = new List<Vector3>();
+		var triangles = new List<int>();
+		foreach (float x in xs)
+		{
+			int b = vertices.Count;
+			vertices.AddRange(new[] { new Vector3(x, 0, 0), new Vector3(x + 1, 0, 0), new Vector3(x + 1, 1, 0), new Vector3(x, 1, 0) });
+			triangles.AddRange(new[] { b, b + 1, b + 2, b, b + 2, b + 3 });
+		}
+		if (extra)
+		{
+			vertices.AddRange(new[] { new Vector3(20, 0, 0), new Vector3(23, 0, 0), new Vector3(20, 3, 0) });
+			triangles.AddRange(new[] { vertices.Count - 3, vertices.Count - 2, vertices.Count - 1 });
+		}
+		Mesh mesh = new Mesh { vertices = vertices.ToArray(), uv = new Vector2[vertices.Count], triangles = triangles.ToArray() };
+		mesh.RecalculateNormals();
+		return mesh;
+	}
+
+	private static MeshRenderer Renderer(Transform parent, Mesh mesh, Material material, Vector3 position)
+	{
+		GameObject go = new GameObject("part");
+		go.transform.parent = parent;
+		go.transform.position = position;
+		go.AddComponent<MeshFilter>().sharedMesh = mesh;
+		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = material;
+		return renderer;
+	}
+
+	private static SkinnedMeshRenderer Skinned(Transform bone)
+	{
+		Mesh mesh = Quads(false, 0);
+		mesh.tangents = new Vector4[4];
+		mesh.boneWeights = Enumerable.Repeat(new BoneWeight { weight0 = 1f }, 4).ToArray();
+		mesh.bindposes = new[] { Matrix4x4.identity };
+		SkinnedMeshRenderer skinned = new GameObject("body").AddComponent<SkinnedMeshRenderer>();
+		skinned.transform.parent = new GameObject("lemmy").transform;
+		skinned.sharedMesh = mesh;
+		skinned.bones = new[] { bone };
+		skinned.quality = SkinQuality.Bone1;
+		return skinned;
+	}
+
+	[Fact]
+	public void MeshesSplitIntoTheirEdgeConnectedPieces_EachCentredOnItself()
+	{
+		meshElement_t[] elements = new MeshElementGroup(Quads(true, 0, 5)).meshElements;
+		Assert.Equal(new[] { new Vector3(0.5f, 0.5f, 0), new Vector3(5.5f, 0.5f, 0), new Vector3(21, 1, 0) }, elements.Select(e => e.position));
+		Assert.Equal(new[] { 4, 4, 3 }, elements.Select(e => e.mesh.vertexCount));
+		Assert.Equal(new Vector3(-0.5f, -0.5f, 0), elements[0].mesh.vertices[0]);
+
+		Transform scaled = new GameObject().transform;
+		scaled.localScale = new Vector3(2, 2, 2);
+		MeshUtilities.SplitIntoSubmeshes(scaled, Quads(false, 0, 5, 10));
+		SubMesh[] pieces = MeshUtilities.SplitIntoSubmeshes(scaled, Quads(true, 0));
+		Assert.Equal(new[] { new Vector3(1, 1, 0), new Vector3(42, 2, 0) }, pieces.Select(p => p.localPosition));
+		Assert.Equal(new Vector3(-1, -1, 0), pieces[0].mesh.vertices[0]);
+	}
+
+	[Fact]
+	public void ASkinnedMeshIsPosedByItsBones()
+	{
+		Transform bone = new GameObject("bone").transform;
+		bone.position = new Vector3(0, 2, 0);
+		SkinnedMeshRenderer skinned = Skinned(bone);
+		Mesh posed = MeshTools.BakeSkinnedMesh(skinned);
+		Assert.Equal(new Vector3(1, 3, 0), posed.vertices[2]);
+
+		Transform second = new GameObject("second").transform;
+		second.position = new Vector3(4, 0, 0);
+		skinned.bones = new[] { bone, second };
+		skinned.sharedMesh.bindposes = new[] { Matrix4x4.identity, Matrix4x4.identity };
+		skinned.sharedMesh.boneWeights = Enumerable.Repeat(new BoneWeight { weight0 = 0.5f, boneIndex1 = 1, weight1 = 0.5f }, 4).ToArray();
+		Assert.Equal(new Vector3(0, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
+		skinned.quality = SkinQuality.Auto;
+		Assert.Equal(new Vector3(2, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
+		QualitySettings.blendWeights = BlendWeights.OneBone;
+		Assert.Equal(new Vector3(0, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
+		QualitySettings.blendWeights = BlendWeights.FourBones;
+	}
+
+	[Fact]
+	public void SkinnedMeshesAreBakedIntoStaticPieces_AndResetUndoesIt()
+	{
+		Transform bone = new GameObject("bone").transform;
+		bone.position = new Vector3(0, 2, 0);
+		SkinnedMeshRenderer skinned = Skinned(bone);
+		skinned.transform.parent.position = new Vector3(0, 0, 3);
+		SkinnedMeshBaker baker = Make<SkinnedMeshBaker>();
+		baker.Bake();
+		Transform baked = baker.transform.GetChild(0);
+		Assert.Equal("bakedParent", baked.name);
+		Assert.Equal(new Vector3(0.5f, 2.5f, 0), baked.GetChild(0).position);
+		Assert.False(skinned.enabled);
+		Assert.Single(MeshUtilities.GetChildMeshFilters(baker.transform));
+
+		baker.Reset();
+		Assert.True(skinned.enabled);
+		Assert.Equal(0, baker.transform.childCount);
+	}
+
+	[Fact]
+	public void SkinnedRenderersBecomeMeshFiltersWithColliders()
+	{
+		SkinnedMeshRenderer skinned = Skinned(new GameObject("bone").transform);
+		skinned.transform.localScale = new Vector3(2, 2, 2);
+		Assert.Single(MeshUtilities.GetChildSkinnedMeshRenderers(skinned.transform.parent));
+		MeshFilter filter = MeshUtilities.InstantiateAllSkinnedMeshRenderersAsMeshFilters(new[] { skinned })[0];
+		Assert.Equal("body(Baked)", filter.name);
+		Assert.Same(filter.sharedMesh, filter.GetComponent<MeshCollider>().sharedMesh);
+		Assert.Null(filter.GetComponent<SkinnedMeshRenderer>());
+		Assert.False(skinned.gameObject.activeSelf);
+		Assert.Equal(Vector3.one, filter.transform.localScale);
+		Assert.Equal(2f, MeshUtilities.GlobalScale(skinned.transform)[0, 0]);
+		Assert.Equal(4, MeshUtilities.Copy(filter.sharedMesh).vertexCount);
+	}
+
+	[Fact]
+	public void StaticBatchingMergesRenderersThatShareAMaterial_AndRemovesThem()
+	{
+		GameObject level = new GameObject("level");
+		Material stone = new Material { name = "Stone" };
+		Renderer(level.transform, Quads(false, 0), stone, Vector3.zero);
+		Renderer(level.transform, Quads(false, 0), stone, new Vector3(3, 0, 0)).transform.localScale = new Vector3(-1, 1, 1);
+		MeshRenderer animated = Renderer(level.transform, Quads(false, 0), stone, new Vector3(6, 0, 0));
+		animated.gameObject.AddComponent<Animation>();
+
+		StaticBatching.CombineMeshes(level, new List<Bounds>(), false, true, false, true);
+
+		Transform holder = level.transform.GetChild(level.transform.childCount - 1);
+		Assert.Equal("_Static_SOLID_Stone", holder.name);
+		Assert.Equal(2, level.transform.childCount);
+		Assert.True(animated != null && animated.enabled);
+		Mesh merged = holder.GetChild(0).GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(4, merged.triangles.Length / 3);
+		Vector3[] v = merged.vertices;
+		int[] t = merged.triangles;
+		for (int i = 0; i < t.Length; i += 3)
+			Assert.True(Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).z > 0);
+		Assert.Equal(new[] { 0f, 3f }, new[] { v.Min(p => p.x), v.Max(p => p.x) });
+	}
+
+	[Fact]
+	public void SectorsSplitAMergedMesh_AndTagsStripAttributes()
+	{
+		GameObject level = new GameObject("level");
+		Material glass = new Material { name = "Glass" };
+		glass.SetOverrideTag("BatchStrip", "normal,uv");
+		glass.SetOverrideTag("BatchFlag", "STATIC_BATCHED");
+		Renderer(level.transform, Quads(false, -3, 2), glass, Vector3.zero);
+		var sectors = new List<Bounds> { new Bounds(new Vector3(-5, 0, 0), new Vector3(10, 10, 10)), new Bounds(new Vector3(5, 0, 0), new Vector3(10, 10, 10)), new Bounds(new Vector3(50, 0, 0), new Vector3(10, 10, 10)) };
+
+		StaticBatching.CombineMeshes(level, sectors, false, false, true, true);
+
+		Transform holder = level.transform.GetChild(0);
+		Assert.Equal(new[] { "MeshBuilder_Section0_0", "MeshBuilder_Section1_0" }, Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).name));
+		Mesh left = holder.GetChild(0).GetComponent<MeshFilter>().sharedMesh;
+		Assert.Empty(left.normals);
+		Assert.Empty(left.uv);
+		Assert.NotEmpty(left.colors);
+		Material built = holder.GetChild(0).GetComponent<Renderer>().sharedMaterial;
+		Assert.True(built != glass && built.IsKeywordEnabled("STATIC_BATCHED"));
+	}
+
+	[Fact]
+	public void EquippedGearIsShownThroughItsVanityEffects()
+	{
+		Save.activeVanityItems[VanityType.Eye] = "EyeLvl1";
+		Save.activeVanityItems[VanityType.Tentacle] = "TentacleSpiked";
+		Renderer eyes = new GameObject("eyes").AddComponent<MeshRenderer>();
+		LemmyVanityItemsHandler handler = Make<LemmyVanityItemsHandler>(h =>
+		{
+			h.eyeRenderer = eyes;
+			h.tentacleRoot = new GameObject("tentacles").transform;
+			h.trailRoot = new GameObject("trail").transform;
+		});
+		Engine.RunFrames(1);
+
+		Assert.True(Item<ItemTypeGear>("EyeLvl1").IsShown() && Item<ItemTypeGear>("EyeLvl1").IsEquipped());
+		Assert.False(Item<ItemTypeGear>("EyeLvl2").IsShown());
+		Assert.Equal("EyeGlow", eyes.sharedMaterial.name);
+		Assert.Equal("TentacleSpiked(Clone)", handler.tentacleRoot.GetChild(0).name);
+		Assert.Equal("TrailDefault(Clone)", handler.trailRoot.GetChild(0).name);
+		Assert.Equal("BodyDefault", handler.ShownAccessory.Key);
+		Assert.Equal(2, PrefabReferenceKeeper.Instance.Kept.Count);
+	}
+}
