@@ -47,6 +47,8 @@ public class Core : MonoBehaviour
 	{
 		Component[] permanent =
 		{
+			MonoSingleton<FacebookHelper>.Instance,
+			MonoSingleton<GooglePlayHelper>.Instance,
 			MonoSingleton<BrainCloudHelper>.Instance,
 			MonoSingleton<ServerTime>.Instance,
 			MonoSingleton<IdentityHandler>.Instance,
@@ -67,7 +69,8 @@ public class Core : MonoBehaviour
 		InfoMessageHandler.Create();
 		MessageSystem.Register<BeforeSave>(ChallengeHandler.ConsolidateSavegame, gameObject);
 
-		MonoSingleton<IdentityHandler>.Instance.AttemptAuthenticate(false);
+		// Logs in once the server's time is known (or known to be out of reach).
+		MonoSingleton<ServerTime>.Instance.UpdateServerTime((success, time) => MonoSingleton<IdentityHandler>.Instance.AttemptAuthenticate(false));
 	}
 
 	/// <summary>

@@ -3,20 +3,14 @@ using System.Collections;
 using ElvaRen.Framework;
 
 /// <summary>
-/// The game server's clock, asked for when made and on UpdateServerTime; an answer comes a frame
-/// later. TimeDifference is how far the server is ahead of this device.
+/// The game server's clock, asked for with UpdateServerTime; the answer comes a frame later.
+/// TimeDifference is how far the server is ahead of this device.
 /// </summary>
 public class ServerTime : MonoSingleton<ServerTime>
 {
 	public bool HasServerTime { get; private set; }
 	public DateTime LastServerTime { get; private set; }
 	public TimeSpan TimeDifference { get; private set; }
-
-	protected override void Awake()
-	{
-		base.Awake();
-		UpdateServerTime(null);
-	}
 
 	public void UpdateServerTime(Action<bool, DateTime> callback)
 	{

@@ -111,6 +111,12 @@ public class PitStopMessageTests : GameTest
 		}
 		Assert.Equal(new[] { 4, 1 }, bonuses);
 		Assert.Equal(Core.State.InPitstop, Core.GlobalState);
+
+		IdentityHandler.Vault.Give("EggLvl1");
+		Save.EggLvl1Time = now.AddMinutes(-1);
+		MessageSystem.Send(new EnterPitStop());
+		Engine.RunFrames(1);
+		Assert.True(IdentityHandler.Vault.Has("HammerLvl1"));
 	}
 
 	[Fact]

@@ -16,6 +16,7 @@ public class SessionTests : GameTest
 		Assert.Equal(3, Tokens);
 		Assert.True(IdentityHandler.Vault.Has("EyeDefault"));
 		Assert.Equal("EyeDefault", Save.activeVanityItems[VanityType.Eye]);
+		Assert.Equal(System.DateTime.UtcNow.Date, Save.CoinDoublerLastGiven);
 		IdentityHandler.Vault.Credit("test", 40);
 		string profile = Save.ProfileIDBrainCloud;
 
