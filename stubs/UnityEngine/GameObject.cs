@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		public bool isStatic { get; set; }
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeInHierarchy
 		{
@@ -294,11 +293,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
 			coroutines.Clear();
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 
 		internal override Component CloneComponent()

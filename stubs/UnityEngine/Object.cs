@@ -134,7 +134,6 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class AnimationClip : Object { }
 
 	public class Shader : Object
@@ -152,7 +151,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		[SerializeField] private Dictionary<string, string> tags = new Dictionary<string, string>();
+		private Dictionary<string, string> tags = new Dictionary<string, string>();
 		private readonly HashSet<string> keywords = new HashSet<string>();
 
 		public Material() : this(Shader.Find("Standard")) { }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 	}
@@ -103,7 +102,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
 	}
