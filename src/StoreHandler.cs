@@ -13,16 +13,13 @@ public class StoreHandler : MonoSingleton<StoreHandler>, IStoreListener
 {
 	private IStoreController store;
 	private IInAppPurchasable pending;
-
-	private static IInAppPurchasable[] Offers
-	{
-		// Every category, so every item of the library is looked at.
-		get { return ItemLibrary.Items((ItemCategory)~0).OfType<IInAppPurchasable>().ToArray(); }
-	}
+	private IInAppPurchasable[] Offers;
 
 	protected override void Awake()
 	{
 		base.Awake();
+		// Every category, so every item of the library is looked at.
+		Offers = ItemLibrary.Items((ItemCategory)~0).OfType<IInAppPurchasable>().ToArray();
 		MessageSystem.Register<PurchaseIAP>(OnPurchaseIAP, gameObject);
 		UnityPurchasing.Initialize(this, Offers.Select(o => new ProductDefinition(o.BrainCloudKey, o is ItemTypeGold ? ProductType.Consumable : ProductType.NonConsumable)));
 	}
