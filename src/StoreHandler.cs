@@ -13,22 +13,22 @@ public class StoreHandler : MonoSingleton<StoreHandler>, IStoreListener
 {
 	private IStoreController store;
 	private IInAppPurchasable pending;
-	private IInAppPurchasable[] Offers;
+	private IInAppPurchasable[] offers;
 
 	protected override void Awake()
 	{
 		base.Awake();
 		// Every category, so every item of the library is looked at.
-		Offers = ItemLibrary.Items((ItemCategory)~0).OfType<IInAppPurchasable>().ToArray();
+		offers = ItemLibrary.Items((ItemCategory)~0).OfType<IInAppPurchasable>().ToArray();
 		MessageSystem.Register<PurchaseIAP>(OnPurchaseIAP, gameObject);
-		UnityPurchasing.Initialize(this, Offers.Select(o => new ProductDefinition(o.BrainCloudKey, o is ItemTypeGold ? ProductType.Consumable : ProductType.NonConsumable)));
+		UnityPurchasing.Initialize(this, offers.Select(o => new ProductDefinition(o.BrainCloudKey, o is ItemTypeGold ? ProductType.Consumable : ProductType.NonConsumable)));
 	}
 
 	public void OnInitialized(IStoreController controller)
 	{
 		store = controller;
 		ReceivedInAppData data = new ReceivedInAppData(controller.products);
-		foreach (IInAppPurchasable offer in Offers)
+		foreach (IInAppPurchasable offer in offers)
 		{
 			offer.InAppData = data.InAppData.First(p => p.ProductId == offer.BrainCloudKey);
 		}
