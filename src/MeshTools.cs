@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Helpers for the static batching: baking skinned meshes and ordering renderers by depth.
+/// </summary>
 public static class MeshTools
 {
 	/// <summary>

@@ -2,13 +2,13 @@ using ElvaRen.Framework;
 
 namespace ElvaRen.Messages.Fabric.VolumeMessages
 {
-	public struct MusicVolumeChanged : Message
-	{
-		public readonly float NewVolume;
+    public struct MusicVolumeChanged : Message
+    {
+        public readonly float NewVolume;
 
-		public MusicVolumeChanged(float newVolume)
-		{
-			NewVolume = newVolume;
-		}
-	}
+        public MusicVolumeChanged(float newVolume)
+        {
+            NewVolume = newVolume;
+        }
+    }
 }

@@ -2,13 +2,13 @@ using ElvaRen.Framework;
 
 namespace ElvaRen.Messages.Tentacles2Touch.BrainCloudMessages
 {
-	public struct CrackEgg : Message
-	{
-		public readonly string EggKey;
+    public struct CrackEgg : Message
+    {
+        public readonly string EggKey;
 
-		public CrackEgg(string eggKey)
-		{
-			EggKey = eggKey;
-		}
-	}
+        public CrackEgg(string eggKey)
+        {
+            EggKey = eggKey;
+        }
+    }
 }

@@ -2,15 +2,15 @@ using ElvaRen.Framework;
 
 namespace ElvaRen.Messages.Tentacles2Touch.LemmyMessages
 {
-	public struct LemmyDeath : Message
-	{
-	}
+    public struct LemmyDeath : Message
+    {
+    }
 
-	public struct LemmyInLimbo : Message
-	{
-	}
+    public struct LemmyInLimbo : Message
+    {
+    }
 
-	public struct LemmySpawned : Message
-	{
-	}
+    public struct LemmySpawned : Message
+    {
+    }
 }

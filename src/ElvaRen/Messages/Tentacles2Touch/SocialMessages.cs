@@ -4,66 +4,66 @@ using System.Collections.Generic;
 
 namespace ElvaRen.Messages.Tentacles2Touch.SocialMessages
 {
-	public struct ReceivedLeaderboard : Message
-	{
-		public readonly GameMode Leaderboard;
-		public readonly List<LeaderboardRow> Rows;
+    public struct ReceivedLeaderboard : Message
+    {
+        public readonly GameMode Leaderboard;
+        public readonly List<LeaderboardRow> Rows;
 
-		public ReceivedLeaderboard(GameMode leaderboard, List<LeaderboardRow> rows)
-		{
-			Leaderboard = leaderboard;
-			Rows = rows;
-		}
-	}
+        public ReceivedLeaderboard(GameMode leaderboard, List<LeaderboardRow> rows)
+        {
+            Leaderboard = leaderboard;
+            Rows = rows;
+        }
+    }
 
-	public struct ConnectionSucceeded : Message
-	{
-		public readonly Person Me;
+    public struct ConnectionSucceeded : Message
+    {
+        public readonly Person Me;
 
-		public ConnectionSucceeded(Person me)
-		{
-			Me = me;
-		}
-	}
+        public ConnectionSucceeded(Person me)
+        {
+            Me = me;
+        }
+    }
 
-	public struct PostHighscore : Message
-	{
-		public readonly int Score;
-		public readonly GameMode GameMode;
+    public struct PostHighscore : Message
+    {
+        public readonly int Score;
+        public readonly GameMode GameMode;
 
-		public PostHighscore(int score, GameMode gameMode)
-		{
-			Score = score;
-			GameMode = gameMode;
-		}
-	}
+        public PostHighscore(int score, GameMode gameMode)
+        {
+            Score = score;
+            GameMode = gameMode;
+        }
+    }
 
-	public struct Reconnect : Message
-	{
-	}
+    public struct Reconnect : Message
+    {
+    }
 
-	public struct Connect : Message
-	{
-		public readonly SocialAccount Account;
+    public struct Connect : Message
+    {
+        public readonly SocialAccount Account;
 
-		public Connect(SocialAccount account)
-		{
-			Account = account;
-		}
-	}
+        public Connect(SocialAccount account)
+        {
+            Account = account;
+        }
+    }
 
-	/// <summary>
-	/// One entry of a leaderboard.
-	/// </summary>
-	public class LeaderboardRow
-	{
-		public readonly Person Person;
-		public readonly long Score;
+    /// <summary>
+    /// One entry of a leaderboard.
+    /// </summary>
+    public class LeaderboardRow
+    {
+        public readonly Person Person;
+        public readonly long Score;
 
-		public LeaderboardRow(Person person, long score)
-		{
-			Person = person;
-			Score = score;
-		}
-	}
+        public LeaderboardRow(Person person, long score)
+        {
+            Person = person;
+            Score = score;
+        }
+    }
 }

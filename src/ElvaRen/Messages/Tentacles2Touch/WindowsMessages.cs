@@ -2,17 +2,17 @@ using ElvaRen.Framework;
 
 namespace ElvaRen.Messages.Tentacles2Touch.WindowsMessages
 {
-	public struct NetworkStatusChanged : Message
-	{
-		public readonly bool IsOnline;
+    public struct NetworkStatusChanged : Message
+    {
+        public readonly bool IsOnline;
 
-		public NetworkStatusChanged(bool isOnline)
-		{
-			IsOnline = isOnline;
-		}
-	}
+        public NetworkStatusChanged(bool isOnline)
+        {
+            IsOnline = isOnline;
+        }
+    }
 
-	public struct RequestNetworkStatusChanged : Message
-	{
-	}
+    public struct RequestNetworkStatusChanged : Message
+    {
+    }
 }
