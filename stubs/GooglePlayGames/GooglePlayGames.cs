@@ -62,7 +62,7 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-	public enum SavedGameRequestStatus { Success, TimeoutError, InternalError, AuthenticationError, BadInputError }
+	public enum SavedGameRequestStatus { Success, InternalError, AuthenticationError }
 
 	public interface ISavedGameClient
 	{

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
-	public enum UIHint { None, Variable }
+	public enum UIHint { Variable }
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ActionCategoryAttribute : Attribute { public ActionCategoryAttribute(string category) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RequiredFieldAttribute : Attribute { }

@@ -211,9 +211,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		internal virtual Component CloneComponent()
 		{

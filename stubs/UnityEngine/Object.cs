@@ -121,11 +121,6 @@ namespace UnityEngine
 		{
 			return (ScriptableObject)Activator.CreateInstance(type, true);
 		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
 	}
 
 	public class TextAsset : Object

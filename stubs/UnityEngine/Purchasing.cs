@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable, NonConsumable }
 
 	public class ProductDefinition
 	{
@@ -56,13 +56,9 @@ namespace UnityEngine.Purchasing
 	public static class UnityPurchasing
 	{
 		private static bool paid;
-		private static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
 
 		/// <summary>For tests only: from now on purchases are paid (or not).</summary>
 		public static void SetPaidForTest(bool isPaid) { paid = isPaid; }
-
-		/// <summary>For tests only: the store knows this price for the product.</summary>
-		public static void SetPriceForTest(string productId, string price) { if (price == null) prices.Remove(productId); else prices[productId] = price; }
 
 		public static void Initialize(IStoreListener listener, IEnumerable<ProductDefinition> products)
 		{
@@ -78,7 +74,7 @@ namespace UnityEngine.Purchasing
 				this.listener = listener;
 				products = new ProductCollection
 				{
-					all = definitions.Select(d => new Product { definition = d, metadata = new ProductMetadata { localizedPriceString = prices.TryGetValue(d.id, out string price) ? price : null } }).ToArray()
+					all = definitions.Select(d => new Product { definition = d, metadata = new ProductMetadata() }).ToArray()
 				};
 			}
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Debug
 	{
@@ -36,7 +36,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsPlayer }
+	public enum RuntimePlatform { LinuxPlayer }
 
 	public static class Application
 	{
@@ -143,7 +143,7 @@ namespace UnityEngine.SceneManagement
 		public string name;
 	}
 
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{

@@ -39,7 +39,7 @@ namespace UnityEngine.Analytics
 	using System.Collections.Generic;
 	using System.Linq;
 
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+	public enum AnalyticsResult { Ok, TooManyItems }
 
 	/// <summary>No analytics service here: an event is logged with its parameters.</summary>
 	public static class Analytics

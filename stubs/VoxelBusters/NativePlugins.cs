@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace VoxelBusters.NativePlugins
 {
-	public enum eNotificationRepeatInterval { NONE, MINUTE, HOUR, DAY, WEEK }
+	public enum eNotificationRepeatInterval { NONE }
 
 	public class CrossPlatformNotification
 	{
