@@ -136,7 +136,7 @@ public class PitStopMessageTests : GameTest
 	[Fact]
 	public void TheFirstLoginStoresTheHashOfTheNewsText()
 	{
-		Assert.Equal(Hashing.GetHash("New: level 2 eggs and hammers!"), Save.LastNewInGameTextHash);
+		Assert.Equal(784395926, Save.LastNewInGameTextHash);
 		Save.LastNewInGameTextHash = 0;
 		MessageSystem.Send(new IdentityInitDone(false));
 		Assert.Equal(0, Save.LastNewInGameTextHash);

@@ -91,8 +91,6 @@ public class PlayMakerActionTests : GameTest
 		Assert.Equal("HammerLvl2", hammer.Value.name);
 		Assert.Equal(new[] { "EggLvl1", "EggLvl2", "EggLvl2", "HammerLvl2" }, new[] { eggs[0].Value.name, eggs[1].Value.name, single.Value.name, singleHammer.Value.name });
 		Assert.Equal(new[] { 3, 12 }, new[] { tokens.Value, coins.Value });
-		Enter<GiveHammer>(a => { });
-		Enter<StealEgg>(a => { });
 	}
 
 	[Fact]

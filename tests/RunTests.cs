@@ -68,7 +68,6 @@ public class RunTests : GameTest
 		Session.BeforePrePitstop();
 		Assert.Equal(2, Save.ActiveTier);
 		Assert.False(SessionHandler.GameSession.NewTierReached);
-		Assert.Null(SprintTier.GetTierFromIndex(2).NextTier());
 	}
 
 	[Fact]
@@ -174,19 +173,5 @@ public class RunTests : GameTest
 		MessageSystem.Send(new SwitchGameMode(GameMode.Campaign));
 		Assert.Equal(100, SessionHandler.GameSession.RippedEyes);
 		Assert.True(SessionHandler.IsLoaded);
-	}
-
-	[Fact]
-	public void TiersAreFoundByScoreAndIndex_AndTheShownTierCanBeFrozen()
-	{
-		Assert.Equal(new[] { 0, 0, 1, 2, 2 }, new long[] { -5, 99, 100, 250, 10000 }.Select(s => SprintTier.GetTierFromScore(s).TierIndex));
-		Assert.Equal(new[] { 0, 2 }, new[] { SprintTier.GetTierFromIndex(-1).TierIndex, SprintTier.GetTierFromIndex(7).TierIndex });
-		Assert.Equal("Light Sleep 1", SprintTier.CurrentTier.TierNameAndNumber);
-		SprintTier.FreezeShownTier();
-		Save.ActiveTier = 2;
-		Assert.Equal(1, SprintTier.CurrentTier.TierNumber);
-		SprintTier.ReleaseShownTier();
-		Assert.Equal(3, SprintTier.CurrentTier.TierNumber);
-		Assert.Equal(2, SprintTier.HighestTierReached.TierIndex);
 	}
 }

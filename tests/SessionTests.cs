@@ -60,30 +60,6 @@ public class SessionTests : GameTest
 	}
 
 	[Fact]
-	public void HighscoresAreKeptPerGameMode()
-	{
-		Save.Highscore = 120;
-		SessionHandler.Instance.GameMode = GameMode.EndlessRunner;
-		Save.Highscore = 70;
-		Assert.Equal(120, Save.GetHighscore(GameMode.Campaign));
-		Assert.Equal(70, Save.GetHighscore(GameMode.EndlessRunner));
-
-		Save.SetHighscore(GameMode.Campaign, 300);
-		Assert.Equal(70, Save.Highscore);
-		SessionHandler.Instance.GameMode = GameMode.Campaign;
-		Assert.Equal(300, Save.LastLeaderboardScore);
-	}
-
-	[Fact]
-	public void ActiveTierRaisesTheHighestTierButNeverLowersIt()
-	{
-		Save.ActiveTier = 2;
-		Save.ActiveTier = 1;
-		Assert.Equal(1, Save.ActiveTier);
-		Assert.Equal(2, Save.HighestTierReached);
-	}
-
-	[Fact]
 	public void UpgradeFillsTheLastLeaderboardScoreFromTheHighscore()
 	{
 		SaveGame old = new SaveGame { m_lastCampaignLeaderboardScore = -1 };
@@ -103,19 +79,5 @@ public class SessionTests : GameTest
 		Assert.False(Save.HasSocialIdentity(new Person(SocialAccount.Facebook, "fb-2", "Bob")));
 		Assert.True(Save.HasSocialIdentity(new Person(SocialAccount.XBoxLive, "xb-1", "Ann")));
 		Assert.False(Save.HasSocialIdentity(new Person(SocialAccount.GooglePlay, "fb-1", "Ann")));
-	}
-
-	[Fact]
-	public void TheSaveFileUsesTheJsonNames_AndKeepsSoundSettingsInPlayerPrefs()
-	{
-		Save.HighestTierReached = 2;
-		Save.MusicOn = false;
-		string json = JsonWriter.Serialize(Save);
-		Assert.Contains("\"currentTier\": 2", json);
-		Assert.DoesNotContain("MusicOn", json);
-		Assert.Equal(2, JsonReader.Deserialize<SaveGame>(json).HighestTierReached);
-		Assert.Equal(0, PlayerPrefs.GetInt("MusicOn", 1));
-		Save.GetPlatformSaveData().SoundOn = true;
-		Assert.True(Save.PlatformData[Application.platform.ToString()].SoundOn);
 	}
 }

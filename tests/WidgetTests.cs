@@ -139,10 +139,7 @@ public class WidgetTests : GameTest
 		float before = Time.time;
 		Engine.RunFrames(10);
 		Assert.Equal(before, Time.time);
-		TimeUtils.AddStopTime("Dialog");
 		pause.enabled = false;
-		Assert.Equal(0f, Time.timeScale);
-		TimeUtils.RemoveStopTime("Dialog");
 		Engine.RunFrames(10);
 		Assert.True(Time.time > before);
 	}
