@@ -63,7 +63,11 @@ public class MeshBuilder
 			{
 				Vertex v = new Vertex { position = localToWorld.MultiplyPoint3x4(positions[i]) };
 				if (i < normals.Length) v.normal = Vector3.Normalize(localToWorld.MultiplyVector(normals[i]));
-				if (i < tangents.Length) v.tangent = tangents[i];
+				if (i < tangents.Length)
+				{
+					Vector3 tangent = Vector3.Normalize(localToWorld.MultiplyVector(tangents[i]));
+					v.tangent = new Vector4(tangent.x, tangent.y, tangent.z, tangents[i].w);
+				}
 				if (i < colors.Length) v.color = colors[i];
 				if (i < uvs.Length) v.uv = uvs[i];
 				if (i < uv1s.Length) v.uv1 = uv1s[i];

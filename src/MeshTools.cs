@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -6,12 +7,16 @@ using UnityEngine;
 public static class MeshTools
 {
 	/// <summary>
-	/// The skinned mesh as posed now, as a plain mesh.
+	/// The skinned mesh as posed now, as a plain mesh in the renderer's unscaled local space.
 	/// </summary>
 	public static Mesh BakeSkinnedMesh(SkinnedMeshRenderer renderer)
 	{
 		Mesh mesh = new Mesh();
 		MeshUtilities.SkinnedMeshRendererToMesh(renderer, ref mesh, false);
+		// The baking folds the local scale in; the renderer's matrix applies it again.
+		Vector3 scale = renderer.transform.localScale;
+		mesh.vertices = mesh.vertices.Select(v => new Vector3(v.x / scale.x, v.y / scale.y, v.z / scale.z)).ToArray();
+		mesh.RecalculateBounds();
 		return mesh;
 	}
 

@@ -226,9 +226,9 @@ public class StaticBatching
 						
 						// Is the mesh mirrored on any axis?
 						Vector3 lossyScale = r2.transform.lossyScale;
-						// A negative scale on any axis mirrors the mesh, and MeshBuilder receives
-						// the flag.
-						bool negativeScale = lossyScale.x < 0f || lossyScale.y < 0f || lossyScale.z < 0f;
+						// An odd number of negative axes mirrors the mesh (two are a half turn), and
+						// MeshBuilder receives the flag.
+						bool negativeScale = (lossyScale.x < 0f) ^ (lossyScale.y < 0f) ^ (lossyScale.z < 0f);
 						
 						// Grab the local to world matrix
 						Matrix4x4 l2wMatrix = r2.transform.localToWorldMatrix;

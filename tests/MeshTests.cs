@@ -173,6 +173,47 @@ public class MeshTests : GameTest
 		Assert.NotEmpty(left.colors);
 		Material built = holder.GetChild(0).GetComponent<Renderer>().sharedMaterial;
 		Assert.True(built != glass && built.IsKeywordEnabled("STATIC_BATCHED"));
+		Assert.False(glass.IsKeywordEnabled("STATIC_BATCHED"));
+	}
+
+	[Fact]
+	public void AScaledSkinnedRendererIsBatchedAtItsSize()
+	{
+		Transform bone = new GameObject("bone").transform;
+		SkinnedMeshRenderer flag = Skinned(bone);
+		flag.transform.position = new Vector3(30, 1, 0);
+		flag.transform.localScale = new Vector3(2, 2, 2);
+		bone.parent = flag.transform;
+		bone.localPosition = Vector3.zero;
+		bone.localScale = Vector3.one;
+		flag.sharedMaterial = new Material { name = "Cloth" };
+		GameObject level = flag.transform.parent.gameObject;
+
+		StaticBatching.CombineMeshes(level, new List<Bounds>(), false, false, false, true);
+
+		Bounds bounds = level.transform.GetChild(level.transform.childCount - 1).GetChild(0).GetComponent<MeshFilter>().sharedMesh.bounds;
+		Assert.Equal(new[] { new Vector3(30, 1, 0), new Vector3(32, 3, 0) }, new[] { bounds.min, bounds.max });
+	}
+
+	[Fact]
+	public void BatchedPartsTurnTheirTangents_AndAHalfTurnKeepsItsWinding()
+	{
+		GameObject level = new GameObject("level");
+		Material stone = new Material { name = "Stone" };
+		Mesh wall = Quads(false, 0);
+		wall.tangents = Enumerable.Repeat(new Vector4(1, 0, 0, 1), 4).ToArray();
+		Renderer(level.transform, wall, stone, Vector3.zero).transform.rotation = new Quaternion(0, 0.70710678f, 0, 0.70710678f);
+		Renderer(level.transform, Quads(false, 0), stone, new Vector3(5, 0, 0)).transform.localScale = new Vector3(-1, -1, 1);
+
+		StaticBatching.CombineMeshes(level, new List<Bounds>(), false, false, false, true);
+
+		Mesh merged = level.transform.GetChild(level.transform.childCount - 1).GetChild(0).GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(new Vector3(0, 0, -1), merged.tangents[0]);
+		Assert.Equal(1f, merged.tangents[0].w);
+		Vector3[] v = merged.vertices, n = merged.normals;
+		int[] t = merged.triangles;
+		for (int i = 0; i < t.Length; i += 3)
+			Assert.True(Vector3.Dot(Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]), n[t[i]]) > 0);
 	}
 
 	[Fact]
@@ -185,6 +226,7 @@ public class MeshTests : GameTest
 		{
 			h.eyeRenderer = eyes;
 			h.tentacleRoot = new GameObject("tentacles").transform;
+			h.tentacleRoot.position = new Vector3(3, 0, 0);
 			h.trailRoot = new GameObject("trail").transform;
 		});
 		Engine.RunFrames(1);
@@ -193,6 +235,7 @@ public class MeshTests : GameTest
 		Assert.False(Item<ItemTypeGear>("EyeLvl2").IsShown());
 		Assert.Equal("EyeGlow", eyes.sharedMaterial.name);
 		Assert.Equal("TentacleSpiked(Clone)", handler.tentacleRoot.GetChild(0).name);
+		Assert.Equal(new Vector3(3, 0, 0), handler.tentacleRoot.GetChild(0).position);
 		Assert.Equal("TrailDefault(Clone)", handler.trailRoot.GetChild(0).name);
 		Assert.Equal("BodyDefault", handler.ShownAccessory.Key);
 		Assert.Equal(2, PrefabReferenceKeeper.Instance.Kept.Count);

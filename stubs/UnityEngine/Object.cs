@@ -61,8 +61,9 @@ namespace UnityEngine
 			if (go != null) return go.Clone(null);
 			Component component = original as Component;
 			if (component != null) return component.gameObject.Clone(null).GetComponent(component.GetType());
-			Object copy = (Object)original.MemberwiseClone();
-			Engine.Track(copy);
+			Material material = original as Material;
+			Object copy = material != null ? new Material(material) : (Object)original.MemberwiseClone();
+			if (material == null) Engine.Track(copy);
 			copy.name = original.name + "(Clone)";
 			return copy;
 		}
@@ -167,6 +168,7 @@ namespace UnityEngine
 			mainTextureScale = source.mainTextureScale;
 			renderQueue = source.renderQueue;
 			tags = new Dictionary<string, string>(source.tags);
+			keywords.UnionWith(source.keywords);
 		}
 
 		public Shader shader { get; set; }

@@ -77,6 +77,8 @@ namespace ElvaRen.Tentacles2Touch
             if (shown != null) Destroy(shown);
             GameObject copy = (GameObject)Instantiate(prefab);
             copy.transform.parent = root;
+            copy.transform.localPosition = Vector3.zero;
+            copy.transform.localRotation = Quaternion.identity;
             return copy;
         }
     }
