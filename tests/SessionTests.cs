@@ -60,6 +60,18 @@ public class SessionTests : GameTest
 	}
 
 	[Fact]
+	public void BothHighscoresAndTheUnlocksComeBackAfterARestart_WhateverTheMode()
+	{
+		Save.SetHighscore(GameMode.Campaign, 4321);
+		Save.SetHighscore(GameMode.EndlessRunner, 876);
+		Save.BombsUnlocked = true;
+		SessionHandler.Instance.GameMode = GameMode.EndlessRunner;
+		QuitAndBoot();
+		Assert.Equal(new[] { 4321, 876 }, new[] { Save.GetHighscore(GameMode.Campaign), Save.GetHighscore(GameMode.EndlessRunner) });
+		Assert.True(Save.BombsUnlocked);
+	}
+
+	[Fact]
 	public void UpgradeFillsTheLastLeaderboardScoreFromTheHighscore()
 	{
 		SaveGame old = new SaveGame { m_lastCampaignLeaderboardScore = -1 };

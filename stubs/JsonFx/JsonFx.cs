@@ -1,6 +1,8 @@
 // Stand-in for JsonFx (no registry serves it): the reader and writer the save game uses, handing on
 // to Newtonsoft.Json and honouring JsonFx's JsonIgnore and JsonName.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -38,6 +40,23 @@ namespace JsonFx.Json
 			if (rename != null) property.PropertyName = rename.Name;
 			if (member.IsDefined(typeof(JsonIgnoreAttribute))) property.Ignored = true;
 			return property;
+		}
+
+		/// <summary>
+		/// Private fields marked [SerializeField] are kept as well, after the public members, so on
+		/// reading they win over the properties that wrap them.
+		/// </summary>
+		protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
+		{
+			IList<JsonProperty> properties = base.CreateProperties(type, memberSerialization);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (!field.IsDefined(typeof(UnityEngine.SerializeField)) || properties.Any(p => p.PropertyName == field.Name)) continue;
+				JsonProperty property = CreateProperty(field, memberSerialization);
+				property.Readable = property.Writable = true;
+				properties.Add(property);
+			}
+			return properties;
 		}
 	}
 }
