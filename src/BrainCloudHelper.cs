@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using BrainCloud;
 using ElvaRen.Framework;
 using ElvaRen.Messages.Tentacles2Touch.WindowsMessages;
@@ -46,14 +47,17 @@ public class BrainCloudHelper : MonoSingleton<BrainCloudHelper>
 	}
 
 	/// <summary>
-	/// Sends the offline transactions in order, each taken off the list once the server has it;
-	/// calls back true when the list is empty.
+	/// Sends the vault's offline transactions in order, each taken off the list once the server
+	/// has it; calls back true when the list is empty.
 	/// </summary>
 	public IEnumerator ApplyBrainCloudOfflineTransactions(List<VaultTransaction> offlineTransactions, Action<bool> callback)
 	{
-		while (offlineTransactions.Count > 0 && Send(offlineTransactions[0]))
+		List<VaultTransaction> unsent = offlineTransactions.SkipWhile(Send).ToList();
+		if (unsent.Count < offlineTransactions.Count)
 		{
-			offlineTransactions.RemoveAt(0);
+			// Wiping the vault's list marks it changed, so the next save writes the shorter queue.
+			IdentityHandler.Vault.WipeOfflineTransactions();
+			offlineTransactions.AddRange(unsent);
 		}
 		if (callback != null) callback(offlineTransactions.Count == 0);
 		yield break;

@@ -83,6 +83,9 @@ public class VaultTests : GameTest
 		Assert.Empty(Vault.OfflineTransactions);
 		Assert.Contains("HammerLvl1 HammerLvl1 1 0", GameServer.AcceptedTransactions);
 		Assert.Equal(250, Vault.PaidCoins);
+		int sent = GameServer.AcceptedTransactions.Count(t => t == "HammerLvl1 HammerLvl1 1 0");
+		QuitAndBoot();
+		Assert.Equal(sent, GameServer.AcceptedTransactions.Count(t => t == "HammerLvl1 HammerLvl1 1 0"));
 	}
 
 	[Fact]
