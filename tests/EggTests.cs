@@ -75,9 +75,11 @@ public class EggTests : GameTest
 		Vault.Give("EggLvl2");
 		Vault.Give("HammerLvl2");
 		Eggs.SetAllEggTimers();
-		Assert.NotEqual(DateTime.MinValue, Save.EggLvl1Time);
+		Assert.InRange(Save.EggLvl1Time - DateTime.UtcNow, TimeSpan.FromHours(23), TimeSpan.FromHours(24));
 		Assert.Equal(DateTime.MinValue, Save.EggLvl2Time);
 		Assert.Single(NPBinding.NotificationService.Scheduled);
+		Eggs.SetAllEggTimers();
+		Assert.InRange(Save.EggLvl1Time - DateTime.UtcNow, TimeSpan.FromHours(23), TimeSpan.FromHours(24));
 
 		Eggs.CancelAllNotifications();
 		Assert.Empty(NPBinding.NotificationService.Scheduled);

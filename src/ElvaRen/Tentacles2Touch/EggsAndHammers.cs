@@ -311,7 +311,7 @@ namespace ElvaRen.Tentacles2Touch
 				if (!IdentityHandler.Vault.Has(egg.HammerKeyBC))
 				{
 					var eggCrackTime = GetCrackTime(egg);
-					SetEggTimer(egg, eggCrackTime);
+					SetEggTimer(egg, eggCrackTime, false);
 				}
 				else
 				{
