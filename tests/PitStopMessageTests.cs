@@ -83,6 +83,11 @@ public class PitStopMessageTests : GameTest
 		Assert.True(bubble.IsClosed);
 		Engine.RunFrames(40);
 		Assert.Equal("Three new offers every pit stop!", text.text);
+
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Pitstop");
+		MakeQueue();
+		MessageSystem.Send(new OnShopShuffleDone());
+		Assert.Equal("Find a hammer to crack your egg.", text.text);
 	}
 
 	[Fact]

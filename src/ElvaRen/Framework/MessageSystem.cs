@@ -6,7 +6,8 @@ namespace ElvaRen.Framework
 {
     /// <summary>
     /// Delivers messages to the handlers registered for their type, at once and in the order of
-    /// registration. A handler registered with an owner is dropped once that owner is destroyed.
+    /// registration. A handler registered with an owner, or on a component or game object, is
+    /// dropped once that owner is destroyed.
     /// </summary>
     public static class MessageSystem
     {
@@ -21,7 +22,8 @@ namespace ElvaRen.Framework
 
         public static void Register<T>(Action<T> handler) where T : Message
         {
-            Add(typeof(T), new Handler { Action = handler });
+            UnityEngine.Object target = handler.Target as UnityEngine.Object;
+            Add(typeof(T), new Handler { Action = handler, Owner = target, HasOwner = !ReferenceEquals(target, null) });
         }
 
         public static void Register<T>(Action<T> handler, UnityEngine.Object owner) where T : Message
