@@ -46,13 +46,14 @@ public abstract class GameTest : IDisposable
 	protected static SaveGame Save { get { return SessionHandler.Instance.SaveGame; } }
 
 	/// <summary>
-	/// A fresh start of the game on the data the last one left.
+	/// A fresh start of the game on the data the last one left, with the player in the level.
 	/// </summary>
 	protected static void Boot()
 	{
 		Engine.Reset();
 		((IDictionary)typeof(MessageSystem).GetField("handlers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		new GameObject("Core").AddComponent<Core>();
+		new GameObject("Lemmy").AddComponent<Lemmy>();
 		Engine.RunFrames(3);
 	}
 

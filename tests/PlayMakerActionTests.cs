@@ -144,7 +144,11 @@ public class PlayMakerActionTests : GameTest
 		string[] modeEvents = Sent(Enter<GetGameModeAction>(a => { a.outGameMode = mode; a.CampaingEvent = Event("campaign"); a.EndlessEvent = Event("endless"); }));
 		Enter<GetPitstopNumberAction>(a => a.storePitstopNumber = pitstops);
 		string[] challengeEvents = Sent(Enter<GetChallengeInfoAction>(a => { a.Name = name; a.Description = description; a.Reward = reward; a.Progress = progress; a.Icon = new FsmObject(); a.IsComplete = new FsmBool(); a.Completed = Event("done"); a.NotCompleted = Event("open"); }));
-		Lemmy.Instance.healthLogic.Health = 0.5f;
+		UnityEngine.Object.Destroy(Lemmy.Instance.gameObject);
+		Enter<GetLemmyHealthAction>(a => { a.storeHealth = health; a.everyFrame = new FsmBool(); });
+		Assert.True(Lemmy.Instance == null);
+		Assert.Equal(0f, health.Value);
+		Make<Lemmy>().healthLogic.Health = 0.5f;
 		GetLemmyHealthAction polling = Enter<GetLemmyHealthAction>(a => { a.storeHealth = health; a.everyFrame = new FsmBool { Value = true }; });
 		Lemmy.Instance.healthLogic.Health = 0.25f;
 		polling.OnUpdate();
