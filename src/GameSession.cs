@@ -27,9 +27,12 @@ public class GameSession
 		RunID = Guid.NewGuid();
 	}
 
+	/// <summary>
+	/// Counts only time played: not in menus, the pit stop or while loading.
+	/// </summary>
 	public void Update()
 	{
-		RunDuration += Time.deltaTime;
+		if (Core.GlobalState == Core.State.InGameplay) RunDuration += Time.deltaTime;
 	}
 
 	public void SaveToSavegame(SaveGame save)

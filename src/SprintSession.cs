@@ -23,13 +23,20 @@ public class SprintSession
 		Gold = 0;
 	}
 
+	/// <summary>
+	/// Called as a session starts, so the sprint's time starts afresh too.
+	/// </summary>
 	public void ResetPickedUpConsumables()
 	{
 		pickedUpConsumables.Clear();
+		TimeInSprint = 0f;
 	}
 
+	/// <summary>
+	/// Counts only time played: not in menus, the pit stop or while loading.
+	/// </summary>
 	public void Update()
 	{
-		TimeInSprint += Time.deltaTime;
+		if (Core.GlobalState == Core.State.InGameplay) TimeInSprint += Time.deltaTime;
 	}
 }

@@ -61,6 +61,21 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
+	public void SprintAndRunTimeCountOnlyWhilePlaying()
+	{
+		Engine.RunFrames(59);
+		Core.RestartLevel(SprintTier.CurrentTier);
+		Engine.RunFrames(45);
+		MessageSystem.Send(new EnterPitStop());
+		Engine.RunFrames(30);
+		Assert.Equal(1.5f, SessionHandler.SprintSession.TimeInSprint, 2);
+		Assert.Equal(1.5f, SessionHandler.GameSession.RunDuration, 2);
+
+		Core.RestartLevel(SprintTier.CurrentTier);
+		Assert.Equal(0f, SessionHandler.SprintSession.TimeInSprint);
+	}
+
+	[Fact]
 	public void TheLastTierIsNotPassed()
 	{
 		Save.ActiveTier = 2;
