@@ -37,6 +37,16 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void ANewPlayersShopFillsAllThreeSlots_EvenAtFewEyes()
+	{
+		for (int seed = 0; seed < 300; seed++)
+		{
+			Random.InitState(seed);
+			Assert.DoesNotContain(null, Selector(Vault.Coins, 60).FindItems());
+		}
+	}
+
+	[Fact]
 	public void ForcedItemsAreOfferedOnce_AndClashingItemsAreRemoved()
 	{
 		ShopItemSelector selector = Selector(1000, 500);
