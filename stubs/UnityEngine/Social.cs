@@ -18,8 +18,8 @@ namespace UnityEngine.SocialPlatforms
 	{
 		public ILocalUser localUser { get { return this; } }
 		public bool authenticated { get { return false; } }
-		public string id { get { return "0"; } }
-		public string userName { get { return "Lerpz"; } }
+		public string id { get { return string.Empty; } }
+		public string userName { get { return string.Empty; } }
 	}
 }
 
