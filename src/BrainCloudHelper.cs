@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Code.Framework.Social;
 using BrainCloud;
 using ElvaRen.Framework;
+using ElvaRen.Messages.Tentacles2Touch.SocialMessages;
 using ElvaRen.Messages.Tentacles2Touch.WindowsMessages;
 using ElvaRen.Tentacles2Touch;
 
@@ -20,6 +22,25 @@ public class BrainCloudHelper : MonoSingleton<BrainCloudHelper>
 	{
 		base.Awake();
 		MessageSystem.Register<RequestNetworkStatusChanged>(message => MessageSystem.Send(new NetworkStatusChanged(GameServer.IsReachable)), gameObject);
+		MessageSystem.Register<PostHighscore>(PostHighscore, gameObject);
+	}
+
+	/// <summary>
+	/// Posts the score to the game mode's leaderboard with Me's identity (a guest is known by the
+	/// profile id), then reads the board back: ReceivedLeaderboard has one row per player, the
+	/// player's own row holding Me. Offline nothing is sent.
+	/// </summary>
+	private void PostHighscore(PostHighscore message)
+	{
+		Person me = IdentityHandler.Instance.Me;
+		string profileId = MonoSingleton<SessionHandler>.Instance.SaveGame.ProfileIDBrainCloud;
+		string board = message.GameMode.ToString();
+		List<LeaderboardEntry> entries;
+		if (!Reached(GameServer.PostScore(board, profileId, message.Score, me.Network.ToString(), me.Network == SocialAccount.None ? profileId : me.Id, me.Name))
+			|| !Reached(GameServer.GetLeaderboard(board, out entries))) return;
+		List<LeaderboardRow> rows = entries.Select(e => new LeaderboardRow(e.ProfileId == profileId ? me
+			: new Person((SocialAccount)Enum.Parse(typeof(SocialAccount), e.Network), e.SocialId, e.Name), e.Score)).ToList();
+		MessageSystem.Send(new ReceivedLeaderboard(message.GameMode, rows));
 	}
 
 	/// <summary>

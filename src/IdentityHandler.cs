@@ -2,7 +2,9 @@ using Assets.Code.Framework.Social;
 using ElvaRen.Framework;
 using ElvaRen.Messages.Tentacles2Touch.IdentityMessages;
 using ElvaRen.Messages.Tentacles2Touch.SessionMessages;
+using ElvaRen.Messages.Tentacles2Touch.SocialMessages;
 using ElvaRen.Tentacles2Touch;
+using GooglePlayGames;
 using UnityEngine;
 
 /// <summary>
@@ -37,6 +39,49 @@ public class IdentityHandler : MonoSingleton<IdentityHandler>
 		vault.Initialize();
 		ResetSocialConnection();
 		MessageSystem.Register<BeforeSave>(BeforeSave, this);
+		MessageSystem.Register<Connect>(Connect, this);
+		MessageSystem.Register<Reconnect>(Reconnect, this);
+	}
+
+	/// <summary>
+	/// Logs in to the network; on success that person is Me and ConnectionSucceeded tells so.
+	/// </summary>
+	private void Connect(Connect message)
+	{
+		switch (message.Account)
+		{
+			case SocialAccount.Facebook:
+				MonoSingleton<FacebookHelper>.Instance.Login((success, result) =>
+				{
+					if (success) Connected(new Person(SocialAccount.Facebook, FacebookHelper.UserID, FacebookHelper.Name));
+				});
+				break;
+			case SocialAccount.GooglePlay:
+				PlayGamesPlatform.Instance.Authenticate(success =>
+				{
+					if (success) Connected(Person.CreateFromUnitySocialUser(Social.localUser));
+				}, false);
+				break;
+			default:
+				Log.Info("No " + message.Account + " service in this build: not connected");
+				break;
+		}
+	}
+
+	private void Connected(Person person)
+	{
+		Me = person;
+		MessageSystem.Send(new ConnectionSucceeded(Me));
+	}
+
+	/// <summary>
+	/// Starts the social connection afresh and connects again to the network Me was from.
+	/// </summary>
+	private void Reconnect(Reconnect message)
+	{
+		SocialAccount network = Me.Network;
+		ResetSocialConnection();
+		if (network != SocialAccount.None) Connect(new Connect(network));
 	}
 
 	/// <summary>

@@ -10,6 +10,7 @@ using ElvaRen.Messages.Tentacles2Touch.SessionMessages;
 using ElvaRen.Messages.Tentacles2Touch.SocialMessages;
 using ElvaRen.Messages.Tentacles2Touch.SprintFlow;
 using ElvaRen.Tentacles2Touch;
+using Facebook.Unity;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
@@ -122,6 +123,31 @@ public class RunTests : GameTest
 		MessageSystem.Send(new ReceivedLeaderboard(GameMode.EndlessRunner, new List<LeaderboardRow> { new LeaderboardRow(me, 999) }));
 		Assert.Equal(999, Save.GetHighscore(GameMode.EndlessRunner));
 		Assert.Equal(1, Save.HighestTierReached);
+	}
+
+	[Fact]
+	public void PostedScoresComeBack_AnotherProfileIsAFriend_AndTheSameIdentityElsewhereIsMe()
+	{
+		// Another device: a profile signed in to Facebook scores 230.
+		FB.SetUserForTest("fb-1", "Ann", "user_friends");
+		MessageSystem.Send(new Connect(SocialAccount.Facebook));
+		StartRun(230);
+		Session.CheckInScore(false, true);
+
+		// This device: a new guest profile on the same server scores 40.
+		FacebookHelper.Instance.LogoutFacebook();
+		Session.ResetProfile();
+		IdentityHandler.Instance.AttemptAuthenticate(false);
+		StartRun(40);
+		Session.CheckInScore(false, true);
+		Assert.Equal(1, Session.NumberOfFriends);
+		Assert.Equal(40, Save.GetHighscore(GameMode.Campaign));
+
+		MessageSystem.Send(new Connect(SocialAccount.Facebook));
+		Session.CheckInScore(false, true);
+		Assert.Equal(0, Session.NumberOfFriends);
+		Assert.Equal(230, Save.GetHighscore(GameMode.Campaign));
+		Assert.True(Save.BombsUnlocked && Save.ShieldUnlocked);
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using Assets.Code.Framework.Social;
 using ElvaRen.Framework;
 using ElvaRen.Messages.Tentacles2Touch.Analytics;
+using ElvaRen.Messages.Tentacles2Touch.SocialMessages;
 using ElvaRen.Tentacles2Touch;
 using Facebook.Unity;
 using GooglePlayGames;
@@ -36,6 +37,21 @@ public class SocialAndAnalyticsTests : GameTest
 		Assert.Same(IdentityHandler.Guest, IdentityHandler.Instance.Me);
 		Assert.Equal(string.Empty, FacebookHelper.Name);
 		Assert.False(FacebookHelper.Instance.IsLoggedIn);
+	}
+
+	[Fact]
+	public void ConnectingToFacebookMakesThePlayerThatPerson_InTheSaveAndTheNameLabel()
+	{
+		MessageSystem.Send(new Connect(SocialAccount.Facebook));
+		MessageSystem.Send(new Connect(SocialAccount.XBoxLive));
+		Assert.Same(IdentityHandler.Guest, IdentityHandler.Instance.Me);
+		Assert.Contains("No XBoxLive service in this build: not connected", Logged);
+
+		FB.SetUserForTest("fb-1", "Ann", "user_friends");
+		MessageSystem.Send(new Connect(SocialAccount.Facebook));
+		Assert.Equal("Ann", Make<NameToLabel>(n => n.label = Make<UILabel>()).label.text);
+		QuitAndBoot();
+		Assert.Equal("fb-1", Save.SocialIdentities["Facebook"]);
 	}
 
 	[Fact]

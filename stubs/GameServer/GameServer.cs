@@ -1,6 +1,7 @@
 // Stand-in for the game's server (brainCloud; not rebuilt), in process. It is reachable unless a
-// test's own call takes it down; while down every call fails. Profiles it knows are kept in a file
-// under persistentDataPath, so a second run logs in to the same profile.
+// test's own call takes it down; while down every call fails. Profiles it knows and leaderboards
+// are kept in files under persistentDataPath, so a second run logs in to the same profile. Every
+// other player on a leaderboard counts as the player's friend.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,11 +52,54 @@ namespace BrainCloud
 			return IsReachable;
 		}
 
+		/// <summary>
+		/// Keeps the profile's best score on the board, with the poster's social identity.
+		/// </summary>
+		public static bool PostScore(string board, string profileId, long score, string network, string socialId, string name)
+		{
+			List<LeaderboardEntry> entries;
+			if (!GetLeaderboard(board, out entries)) return false;
+			LeaderboardEntry entry = entries.Find(e => e.ProfileId == profileId);
+			if (entry != null && entry.Score > score) score = entry.Score;
+			File.WriteAllLines(LeaderboardsFile, ReadLeaderboards().Where(l => l[0] != board || l[1] != profileId).Select(l => string.Join("\t", l))
+				.Concat(new[] { string.Join("\t", board, profileId, score.ToString(), network, socialId, name) }));
+			return true;
+		}
+
+		/// <summary>
+		/// Every profile's best score on the board, highest first.
+		/// </summary>
+		public static bool GetLeaderboard(string board, out List<LeaderboardEntry> entries)
+		{
+			entries = null;
+			if (!IsReachable) return false;
+			entries = ReadLeaderboards().Where(l => l[0] == board)
+				.Select(l => new LeaderboardEntry { ProfileId = l[1], Score = long.Parse(l[2]), Network = l[3], SocialId = l[4], Name = l[5] })
+				.OrderByDescending(e => e.Score).ToList();
+			return true;
+		}
+
+		private static string LeaderboardsFile { get { return Path.Combine(Application.persistentDataPath, "GameServerLeaderboards.txt"); } }
+
+		private static IEnumerable<string[]> ReadLeaderboards()
+		{
+			return File.Exists(LeaderboardsFile) ? File.ReadAllLines(LeaderboardsFile).Select(l => l.Split('\t')).ToList() : new List<string[]>();
+		}
+
 		public static bool ApplyTransaction(string key, string itemName, int amount, int coins)
 		{
 			if (!IsReachable) return false;
 			accepted.Add(key + " " + itemName + " " + amount + " " + coins);
 			return true;
 		}
+	}
+
+	public sealed class LeaderboardEntry
+	{
+		public string ProfileId;
+		public long Score;
+		public string Network;
+		public string SocialId;
+		public string Name;
 	}
 }
