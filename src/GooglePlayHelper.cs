@@ -1,10 +1,9 @@
 using System.Collections;
 using ElvaRen.Framework;
 using GooglePlayGames;
-using UnityEngine;
 
 /// <summary>
-/// Sets up Google Play Games as the social platform and reads the signed-in player's id.
+/// Sets up Google Play Games as the social platform.
 /// </summary>
 public class GooglePlayHelper : MonoSingleton<GooglePlayHelper>
 {
@@ -13,9 +12,11 @@ public class GooglePlayHelper : MonoSingleton<GooglePlayHelper>
 		PlayGamesPlatform.Activate();
 	}
 
+	/// <summary>
+	/// The signed-in player's access token; no service in this build asks for one.
+	/// </summary>
 	public IEnumerator GetAccesTokenAsync()
 	{
-		SaveGameHelper.gameCenterID = Social.localUser.id;
 		yield break;
 	}
 }

@@ -17,9 +17,13 @@ public class SaveGameHelper
 	private const string CloudFileName = "SaveGame";
 
 	/// <summary>
-	/// The signed-in Google Play player's id; the save is marked with it.
+	/// The signed-in Google Play player's id, read as soon as the sign-in answers; empty when
+	/// nobody is signed in. The save is marked with it.
 	/// </summary>
-	public static string gameCenterID = string.Empty;
+	public static string gameCenterID
+	{
+		get { return Social.localUser.authenticated ? Social.localUser.id : string.Empty; }
+	}
 	public static bool InitialCloudLoadDone;
 	/// <summary>
 	/// The vault's offline transactions, one per line.

@@ -39,7 +39,6 @@ public abstract class GameTest : IDisposable
 		FB.SetUserForTest(null, null);
 		PlayGamesPlatform.SetAccountForTest(null, null);
 		NPBinding.NotificationService.CancelAllLocalNotification();
-		SaveGameHelper.gameCenterID = string.Empty;
 		Boot();
 	}
 

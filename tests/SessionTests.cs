@@ -2,6 +2,7 @@ using System.IO;
 using Assets.Code.Framework.Social;
 using ElvaRen.Framework;
 using ElvaRen.Messages.Tentacles2Touch.IdentityMessages;
+using GooglePlayGames;
 using JsonFx.Json;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,16 @@ public class SessionTests : GameTest
 		QuitAndBoot();
 		Assert.Equal(new[] { 4321, 876 }, new[] { Save.GetHighscore(GameMode.Campaign), Save.GetHighscore(GameMode.EndlessRunner) });
 		Assert.True(Save.BombsUnlocked);
+	}
+
+	[Fact]
+	public void SigningInToGooglePlayWhileTheGameRunsMakesThatPlayerMe_OnResume()
+	{
+		PlayGamesPlatform.SetAccountForTest("g-1", "Gus");
+		Engine.Pause(true);
+		Engine.Pause(false);
+		Engine.RunFrames(1);
+		Assert.Equal(new[] { "GooglePlay", "g-1", "Gus" }, new[] { IdentityHandler.Instance.Me.Network.ToString(), IdentityHandler.Instance.Me.Id, IdentityHandler.Instance.Me.Name });
 	}
 
 	[Fact]
