@@ -57,12 +57,13 @@ namespace BrainCloud
 		/// </summary>
 		public static bool PostScore(string board, string profileId, long score, string network, string socialId, string name)
 		{
-			List<LeaderboardEntry> entries;
-			if (!GetLeaderboard(board, out entries)) return false;
-			LeaderboardEntry entry = entries.Find(e => e.ProfileId == profileId);
-			if (entry != null && entry.Score > score) score = entry.Score;
-			File.WriteAllLines(LeaderboardsFile, ReadLeaderboards().Where(l => l[0] != board || l[1] != profileId).Select(l => string.Join("\t", l))
-				.Concat(new[] { string.Join("\t", board, profileId, score.ToString(), network, socialId, name) }));
+			if (!IsReachable) return false;
+			List<string[]> lines = ReadLeaderboards();
+			string[] old = lines.Find(l => l[0] == board && l[1] == profileId);
+			if (old != null) score = Math.Max(score, long.Parse(old[2]));
+			lines.Remove(old);
+			lines.Add(new[] { board, profileId, score.ToString(), network, socialId, name });
+			File.WriteAllLines(LeaderboardsFile, lines.Select(l => string.Join("\t", l)));
 			return true;
 		}
 
@@ -81,7 +82,7 @@ namespace BrainCloud
 
 		private static string LeaderboardsFile { get { return Path.Combine(Application.persistentDataPath, "GameServerLeaderboards.txt"); } }
 
-		private static IEnumerable<string[]> ReadLeaderboards()
+		private static List<string[]> ReadLeaderboards()
 		{
 			return File.Exists(LeaderboardsFile) ? File.ReadAllLines(LeaderboardsFile).Select(l => l.Split('\t')).ToList() : new List<string[]>();
 		}
