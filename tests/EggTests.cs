@@ -69,6 +69,20 @@ public class EggTests : GameTest
 	}
 
 	[Fact]
+	public void ARescheduledReminderFiresWhenTheEggCracks()
+	{
+		MessageSystem.Send(new ElvaRen.Messages.Tentacles2Touch.SessionMessages.AwardEgg("EggLvl1"));
+		Engine.RunFrames(1);
+		Eggs.CancelAllNotifications();
+		MessageSystem.Send(new ElvaRen.Messages.Tentacles2Touch.LevelMessages.EnterPitStop());
+		Engine.RunFrames(2);
+
+		DateTime fires = NPBinding.NotificationService.Scheduled[PlayerPrefs.GetString("EggLvl1")].FireDate;
+		Assert.InRange((fires - DateTime.Now).TotalHours, 23.9, 24);
+		Assert.InRange((Save.EggLvl1Time - DateTime.UtcNow).TotalHours, 23.9, 24);
+	}
+
+	[Fact]
 	public void SetAllEggTimersStartsMissingTimers_AndCancelAllDropsTheNotifications()
 	{
 		Vault.Give("EggLvl1");

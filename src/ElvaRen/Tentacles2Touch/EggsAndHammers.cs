@@ -357,9 +357,9 @@ namespace ElvaRen.Tentacles2Touch
 				addedNotification.RepeatInterval = eNotificationRepeatInterval.NONE;
 				
 				DateTime notificationTime;
-				// Adds DaysToHatch even when addCrackTime is false, so the reminder lands
-				// DaysToHatch after the passed time, minus the server offset in days.
-				var reminder = serverTime.ToLocalTime().AddDays(egg.DaysToHatch -ServerTime.Instance.TimeDifference.TotalDays);
+				// The reminder lands at the crack time just stored, in local time minus the server
+				// offset in days.
+				var reminder = serverTime.ToLocalTime().AddDays((addCrackTime ? egg.DaysToHatch : 0) -ServerTime.Instance.TimeDifference.TotalDays);
 				// Past reminders aren't scheduled; MinValue is returned and no identifier is
 				// stored.
 				if(reminder > DateTime.Now)
