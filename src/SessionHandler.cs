@@ -730,10 +730,11 @@ public class SessionHandler : MonoSingleton<SessionHandler>
 
     public void BeforePrePitstop()
     {
-        // Scores are read before cash-in and tier change, because CashInLevelSession resets the
-        // gold.
+        // Scores and time are read before cash-in and tier change, because CashInLevelSession
+        // resets the gold and a new tier zeroes the time.
         int sprintScore = sprintSession.TotalGoldThisSprint;
         int runScore = gameSession.RippedEyes;
+        float sprintTime = sprintSession.TimeInSprint;
 
         gameSession.NewTierReached = false;
         gameSession.FirstTimeNewTierReached = false;
@@ -762,13 +763,12 @@ public class SessionHandler : MonoSingleton<SessionHandler>
                 gameSession.NewTierReached = true;
                 MessageSystem.Send(new EndLayer((int)sprintSession.TimeInSprint, true));
                 MessageSystem.Send(new BeginLayer(nextTier.TierNumber));
-                // Zeroed after EndLayer reports it, so SprintEnded below gets 0 whenever a tier
-                // was advanced.
+                // Zeroed after EndLayer reports it, for the next layer.
                 sprintSession.TimeInSprint = 0;
             }
         }
 
-        MessageSystem.Send(new SprintEnded(sprintScore, runScore, sprintSession.TimeInSprint));
+        MessageSystem.Send(new SprintEnded(sprintScore, runScore, sprintTime));
 
         CheckInScore(false, false);
 

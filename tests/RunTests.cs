@@ -37,6 +37,7 @@ public class RunTests : GameTest
 		MessageSystem.Register<EndLayer>(m => sent.Add(m));
 		MessageSystem.Register<BeginLayer>(m => sent.Add(m));
 		MessageSystem.Register<SprintEnded>(m => sent.Add(m));
+		MessageSystem.Send(new ExitPitStop());
 		StartRun(0);
 		SessionHandler.SprintSession.Gold = 75;
 		SessionHandler.GameSession.RippedEyes = 120;
@@ -51,6 +52,7 @@ public class RunTests : GameTest
 		Assert.Equal(2, ((BeginLayer)sent[1]).Layer);
 		Assert.True(((EndLayer)sent[0]).Completed);
 		Assert.Equal(new[] { 75, 120 }, new[] { ((SprintEnded)sent[2]).SprintScore, ((SprintEnded)sent[2]).RunScore });
+		Assert.Equal(1f, ((SprintEnded)sent[2]).TimeInSprint, 1);
 		SaveGame saved = SavedFile();
 		Assert.Equal(120, saved.GetHighscore(GameMode.Campaign));
 		Assert.Equal(1, saved.HighestTierReached);
