@@ -71,17 +71,20 @@ public class VaultTests : GameTest
 		GameServer.SetReachableForTest(false);
 		Vault.Credit("store", 250, true, "receipt-7");
 		Vault.Give("HammerLvl1");
-		Assert.Equal(2, Vault.OfflineTransactions.Count());
+		Vault.Give("HammerLvl2", 1, true, "receipt-8");
+		Assert.Equal(3, Vault.OfflineTransactions.Count());
 		SessionHandler.Instance.Save(true);
 		string[] lines = SaveGameHelper.TransactionData.Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal("Coins#\uFFFDCoins#\uFFFD1#\uFFFDstore#\uFFFD250P#\uFFFDreceipt-7", lines[0].Trim());
 		Assert.Equal("HammerLvl1#\uFFFDHammerLvl1#\uFFFD1#\uFFFD#\uFFFD0#\uFFFD", lines[1].Trim());
 
 		GameServer.SetReachableForTest(true);
+		int before = GameServer.AcceptedTransactions.Count;
 		QuitAndBoot();
 
 		Assert.Empty(Vault.OfflineTransactions);
-		Assert.Contains("HammerLvl1 HammerLvl1 1 0", GameServer.AcceptedTransactions);
+		Assert.Contains("HammerLvl1 HammerLvl1 1 0", GameServer.AcceptedTransactions.Skip(before));
+		Assert.Contains("HammerLvl2 HammerLvl2 1 0", GameServer.AcceptedTransactions.Skip(before));
 		Assert.Equal(250, Vault.PaidCoins);
 		int sent = GameServer.AcceptedTransactions.Count(t => t == "HammerLvl1 HammerLvl1 1 0");
 		QuitAndBoot();

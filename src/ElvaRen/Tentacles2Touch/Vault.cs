@@ -64,7 +64,7 @@ namespace ElvaRen.Tentacles2Touch
 				if (item != null && !string.IsNullOrEmpty(item.ItemBundleKey)) {
 					// Items with an ItemBundleKey are removed entirely on load, locally only,
 					// without queuing a BrainCloud transaction.
-					Consume(key, Count(key), true);
+					Consume(key, Count(key), false);
 				}
 			}
 
@@ -154,11 +154,15 @@ namespace ElvaRen.Tentacles2Touch
 			}
 
 			string receipt = parts[5];
-			// A receipt marks a paid-coin purchase. Only coins, reason and receipt are restored
-			// for it, not key, item name or amount.
-			if (!string.IsNullOrEmpty(receipt))
+			// A receipt marks a real-money purchase: paid coins are restored with coins, reason and
+			// receipt, an item with its key, item name, amount and receipt.
+			if (!string.IsNullOrEmpty(receipt) && paidCoins)
 			{
 				_offlineTransactions.Add(VaultTransaction.CreatePaidCoins(coins, parts[3], receipt, string.Empty, string.Empty));
+			}
+			else if (!string.IsNullOrEmpty(receipt))
+			{
+				_offlineTransactions.Add(VaultTransaction.GiveMultipleItems(parts[0], parts[1], amount, receipt, string.Empty, string.Empty));
 			}
 			else
 			{
