@@ -107,6 +107,10 @@ public class SessionHandler : MonoSingleton<SessionHandler>
                 }
             }, true);
         }
+        else
+        {
+            isAuthed = true;
+        }
 
         while (!isAuthed && waited < 30f)
         {
@@ -226,7 +230,7 @@ public class SessionHandler : MonoSingleton<SessionHandler>
             if (authed)
             {
                 // Stops the timeout watcher so it cannot also fire its own reconnect and reload
-                // for the same sign-in.
+                // for the same sign-in; the offer-coin check it would have made is made here.
                 if (waitForGameCenterRoutine != null) StopCoroutine(waitForGameCenterRoutine);
                 waitForGameCenterRoutine = null;
 
@@ -247,11 +251,14 @@ public class SessionHandler : MonoSingleton<SessionHandler>
                     }
                     ReloadGame(true);
                 }
+                FyberHandler.Instance.CheckFyberCoinsFromOffers();
             }
             else
             {
                 if (isSilent)
                 {
+                    // The retry starts its own watcher, so this one stops.
+                    if (waitForGameCenterRoutine != null) StopCoroutine(waitForGameCenterRoutine);
                     failed = true;
                     waitingForGameCenter = false;
                     StartCoroutine(CheckGameCenterChanged(false));
@@ -280,12 +287,13 @@ public class SessionHandler : MonoSingleton<SessionHandler>
     }
 
     /// <summary>
-    /// Timeout watcher, at most 60 ticks of one second each. The counter is reset afterwards so the
-    /// next resume starts from zero.
+    /// Timeout watcher, at most 60 ticks of one second each. The counter starts from zero, also
+    /// when an earlier watcher was stopped before it reset it.
     /// </summary>
     IEnumerator WaitForGameCenter()
     {
         GameCenterTimedOut = false;
+        gameCenterWait = 0;
         while (waitingForGameCenter && gameCenterWait < 60)
         {
             yield return new WaitForSeconds(1.0f);
@@ -316,8 +324,8 @@ public class SessionHandler : MonoSingleton<SessionHandler>
         }
         else
         {
-            // Reached only when sign-in finished within the limit, and also when the watcher was
-            // stopped before it reached this point.
+            // Waiting ended within the limit while this watcher still ran; a sign-in that stops it
+            // makes the same check itself.
             FyberHandler.Instance.CheckFyberCoinsFromOffers();
         }
     }

@@ -76,10 +76,17 @@ public class SessionTests : GameTest
 	public void SigningInToGooglePlayWhileTheGameRunsMakesThatPlayerMe_OnResume()
 	{
 		PlayGamesPlatform.SetAccountForTest("g-1", "Gus");
+		Ads.OfferWall.SetOwedCoinsForTest(30);
 		Engine.Pause(true);
 		Engine.Pause(false);
 		Engine.RunFrames(1);
 		Assert.Equal(new[] { "GooglePlay", "g-1", "Gus" }, new[] { IdentityHandler.Instance.Me.Network.ToString(), IdentityHandler.Instance.Me.Id, IdentityHandler.Instance.Me.Name });
+		Assert.Equal(30, IdentityHandler.Vault.Coins);
+
+		// Still signed in at the next start, which logs in without waiting for the platform.
+		Logged.Clear();
+		QuitAndBoot();
+		Assert.Contains("Login: KnownPlayer", Logged);
 	}
 
 	[Fact]
