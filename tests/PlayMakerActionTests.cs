@@ -47,7 +47,7 @@ public class PlayMakerActionTests : GameTest
 		Enter<GetItemIcon>(a => { a.item = Obj(Item<ItemType>("EyeLvl1")); a.storeIcon = icon; });
 		Enter<GetGoldItemVIPEffect>(a => { a.ItemType = Obj(Item<ItemType>("GoldPackSmall")); a.storeVIPEffect = vip; });
 
-		Assert.Equal(new[] { "Glowing Eyes", null, "+10%", "25" }, new[] { name.Value, description.Value, effect.Value, vip.Value });
+		Assert.Equal(new[] { "Glowing Eyes", "Wear it in style.\nScore +10%", "+10%", "25" }, new[] { name.Value, description.Value, effect.Value, vip.Value });
 		Assert.Same(ItemLibrary.Instance.shieldResource, power.Value);
 		Assert.Equal("Blank", icon.Value.name);
 

@@ -57,8 +57,7 @@ namespace ElvaRen.Tentacles2Shared
                 // The second pass runs only when no egg has its hammer.
                 if (IdentityHandler.Vault.Has(egg.Key))
                 {
-                   
-                    // storeHasMatch is not written on this path and keeps its previous value.
+                    storeHasMatch.Value = false;
                     storeEgg.Value = egg;
                     this.Fsm.Event(HasEggGetTheHammer);
                     this.Finish();

@@ -39,19 +39,18 @@ namespace ElvaRen.Tentacles2Shared.PlayMaker.Actions
             var itemType = this.item.Value as ItemType;
             if (itemType != null)
             {
-                // Only outputs whose current value is not null are written, so an output holding
-                // null stays unfilled.
-                if (storeName.Value != null)
+                // Only outputs that are set are written, whatever value they hold now.
+                if (storeName != null)
                 {
                     storeName.Value = itemType.Name;
                 }
 
-                if (storeDescription.Value != null)
+                if (storeDescription != null)
                 {
                     storeDescription.Value = itemType.Description;
                 }
 
-                if (storeShortDescription.Value != null)
+                if (storeShortDescription != null)
                 {
                     storeShortDescription.Value = itemType.ShortDescription;
                 }
