@@ -119,6 +119,10 @@ public class WidgetTests : GameTest
 		Assert.Equal(0f, volume);
 		MessageSystem.Send(new MusicVolumeChanged(0.7f));
 		Assert.True(toggle.value && FabricAudioManager.MusicOn);
+
+		Object.DestroyImmediate(toggle.gameObject);
+		MessageSystem.Send(new MusicVolumeChanged(0f));
+		Assert.True(toggle.value);
 	}
 
 	[Fact]
