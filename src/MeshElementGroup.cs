@@ -141,22 +141,31 @@ public sealed class MeshElementGroup
 	/////////////////////
 	private void TraverseLinks_r (ICollection< int > group, int i)
 	{
-		group.Add(i);
-		// The struct is read, changed and written back, because changing the copy alone would not
-		// mark the list entry.
-		triangle_t tri = _triangleList[i];
-			tri.isGrouped = true;
-		_triangleList[i] = tri;
-
-		// Recursion depth can reach the size of one connected piece, so very large pieces use deep
-		// stacks.
-		for (int j = 0; j < tri.links.Count; j++)
+		// Links wait on a stack instead of the call stack, so a piece of any size walks in constant
+		// stack depth; pushed last to first, they are taken in the order a recursive walk would.
+		var pending = new Stack< int >();
+		pending.Push(i);
+		while (pending.Count > 0)
 		{
-			int ii = tri.links[j];
-			if (_triangleList[ii].isGrouped)
+			i = pending.Pop();
+			if (_triangleList[i].isGrouped)
 				continue;
 
-			TraverseLinks_r(group, ii);
+			group.Add(i);
+			// The struct is read, changed and written back, because changing the copy alone would
+			// not mark the list entry.
+			triangle_t tri = _triangleList[i];
+				tri.isGrouped = true;
+			_triangleList[i] = tri;
+
+			for (int j = tri.links.Count - 1; j >= 0; j--)
+			{
+				int ii = tri.links[j];
+				if (_triangleList[ii].isGrouped)
+					continue;
+
+				pending.Push(ii);
+			}
 		}
 	}
 

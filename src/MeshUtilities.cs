@@ -75,6 +75,9 @@ public class MeshUtilities
 		BoneWeight[]  boneWeight = sharedMesh.boneWeights;
 		Matrix4x4[]   bindPoses  = sharedMesh.bindposes;
 		Transform[]   bones      = sourceSkinnedMeshRenderer.bones;
+		// A mesh without normals or tangents (tangents are often missing) gets none back.
+		bool          hasNormals  = normals .Length > 0;
+		bool          hasTangents = tangents.Length > 0;
 
 		for (int i = 0; i < sharedMesh.vertexCount; i++)
 		{
@@ -87,11 +90,12 @@ public class MeshUtilities
 			// Each bone's transformed position is weighted and summed, for example weights 0.75
 			// and 0.25 blend three quarters of one pose with a quarter of the other.
 			vertices[i] = bindPose_0.MultiplyPoint3x4(sharedMesh.vertices[i]) * wei_0;
-			normals [i] = bindPose_0.MultiplyVector(sharedMesh.normals [i]) * wei_0;
-			Vector3 tangent = bindPose_0.MultiplyVector(sharedMesh.tangents[i]) * wei_0;
+			if (hasNormals) normals [i] = bindPose_0.MultiplyVector(sharedMesh.normals [i]) * wei_0;
+			Vector3 tangent = hasTangents ? bindPose_0.MultiplyVector(sharedMesh.tangents[i]) * wei_0 : Vector3.zero;
+			float weightSum = wei_0;
 
-			// Weights above the allowed bone count are skipped, so they are not re-normalised and
-			// the blend can fall short of weight 1.
+			// Weights above the allowed bone count are skipped, and the position is divided by the
+			// weights used, so the blend still sums to weight 1.
 			if (bonesPerVertex > 1)
 			{
 				int bone_1 = boneWeight[i].boneIndex1;
@@ -100,8 +104,9 @@ public class MeshUtilities
 				{
 					Matrix4x4 bindPose_1 = sourceSkinnedMeshRenderer.worldToLocalMatrix * bones[ bone_1 ].localToWorldMatrix * bindPoses[ bone_1 ];
 					vertices[i] += bindPose_1.MultiplyPoint3x4(sharedMesh.vertices[i]) * wei_1;
-					normals [i] += bindPose_1.MultiplyVector(sharedMesh.normals [i]) * wei_1;
-					tangent     += bindPose_1.MultiplyVector(sharedMesh.tangents[i]) * wei_1;
+					if (hasNormals) normals [i] += bindPose_1.MultiplyVector(sharedMesh.normals [i]) * wei_1;
+					if (hasTangents) tangent += bindPose_1.MultiplyVector(sharedMesh.tangents[i]) * wei_1;
+					weightSum += wei_1;
 				}
 
 				if (bonesPerVertex > 2)
@@ -112,8 +117,9 @@ public class MeshUtilities
 					{
 						Matrix4x4 bindPose_2 = sourceSkinnedMeshRenderer.worldToLocalMatrix * bones[ bone_2 ].localToWorldMatrix * bindPoses[ bone_2 ];
 						vertices[i] += bindPose_2.MultiplyPoint3x4(sharedMesh.vertices[i]) * wei_2;
-						normals [i] += bindPose_2.MultiplyVector(sharedMesh.normals [i]) * wei_2;
-						tangent     += bindPose_2.MultiplyVector(sharedMesh.tangents[i]) * wei_2;
+						if (hasNormals) normals [i] += bindPose_2.MultiplyVector(sharedMesh.normals [i]) * wei_2;
+						if (hasTangents) tangent += bindPose_2.MultiplyVector(sharedMesh.tangents[i]) * wei_2;
+						weightSum += wei_2;
 					}
 
 					int bone_3 = boneWeight[i].boneIndex3;
@@ -122,20 +128,21 @@ public class MeshUtilities
 					{
 						Matrix4x4 bindPose_3 = sourceSkinnedMeshRenderer.worldToLocalMatrix * bones[ bone_3 ].localToWorldMatrix * bindPoses[ bone_3 ];
 						vertices[i] += bindPose_3.MultiplyPoint3x4(sharedMesh.vertices[i]) * wei_3;
-						normals [i] += bindPose_3.MultiplyVector(sharedMesh.normals [i]) * wei_3;
-						tangent     += bindPose_3.MultiplyVector(sharedMesh.tangents[i]) * wei_3;
+						if (hasNormals) normals [i] += bindPose_3.MultiplyVector(sharedMesh.normals [i]) * wei_3;
+						if (hasTangents) tangent += bindPose_3.MultiplyVector(sharedMesh.tangents[i]) * wei_3;
+						weightSum += wei_3;
 					}
 				}
 			}
 
 			// Local scale is applied by hand because the result is in the renderer's local space
 			// with scale removed by worldToLocalMatrix.
-			vertices[i] = Vector3.Scale(sourceSkinnedMeshRenderer.transform.localScale, vertices[i]);
-			normals [i] = Vector3.Normalize(normals [i]);
+			vertices[i] = Vector3.Scale(sourceSkinnedMeshRenderer.transform.localScale, vertices[i] / weightSum);
+			if (hasNormals) normals [i] = Vector3.Normalize(normals [i]);
 			tangent.Normalize();
 			// Keeps the source tangent's w, which holds the handedness sign, since only the
 			// direction is blended.
-			tangents[i] = new Vector4(tangent.x, tangent.y, tangent.z, sharedMesh.tangents[i].w);
+			if (hasTangents) tangents[i] = new Vector4(tangent.x, tangent.y, tangent.z, sharedMesh.tangents[i].w);
 		}
 
 		refMesh.vertices = vertices;
@@ -302,19 +309,30 @@ public class MeshUtilities
 	static
 	void TraverseLinks_r (ICollection< int > group, int i)
 	{
-		group.Add(i);
-		triangle_t tri = triangleList[i];
-		// Written back because triangle_t is a struct and the list returns copies.
-		tri.isGrouped = true;
-		triangleList[i] = tri;
-
-		for (int j = 0; j < tri.links.Count; j++)
+		// Links wait on a stack instead of the call stack, so a piece of any size walks in constant
+		// stack depth; pushed last to first, they are taken in the order a recursive walk would.
+		var pending = new Stack< int >();
+		pending.Push(i);
+		while (pending.Count > 0)
 		{
-			int ii = tri.links[j];
-			if (triangleList[ii].isGrouped)
+			i = pending.Pop();
+			if (triangleList[i].isGrouped)
 				continue;
 
-			TraverseLinks_r(group, ii);
+			group.Add(i);
+			triangle_t tri = triangleList[i];
+			// Written back because triangle_t is a struct and the list returns copies.
+			tri.isGrouped = true;
+			triangleList[i] = tri;
+
+			for (int j = tri.links.Count - 1; j >= 0; j--)
+			{
+				int ii = tri.links[j];
+				if (triangleList[ii].isGrouped)
+					continue;
+
+				pending.Push(ii);
+			}
 		}
 	}	// END of TraverseLinks_r()
 
@@ -509,11 +527,11 @@ public class MeshUtilities
 		var scaleMatrix = LocalMatrix(transform);
 		var currentTransform = transform.parent;
 
-		// Multiplies each ancestor's local scale up to, but not including, the root.
+		// Multiplies each ancestor's local scale, the root's too, as for a root transform above.
 		do {
 			scaleMatrix *= LocalMatrix(currentTransform);
 			currentTransform = currentTransform.parent;
-		} while (currentTransform != null && currentTransform != transform.root);
+		} while (currentTransform != null);
 
 		Debug.Log(scaleMatrix);
 		return scaleMatrix;
@@ -544,13 +562,14 @@ public class MeshUtilities
 		SkinnedMeshRendererToMesh(skinnedMeshRenderer, ref newMesh, false);
 		meshFilter.mesh = newMesh;
 
-		// An existing collider of another type stops a MeshCollider being added, and then
-		// GetComponent below returns null.
+		// An existing collider of another type stops a MeshCollider being added, and is kept as
+		// it is.
 		if (_gameObject.GetComponent< Collider >() == null)
 			_gameObject.AddComponent< MeshCollider >();
 
 		var meshCollider = _gameObject.GetComponent< MeshCollider >();
-		meshCollider.sharedMesh = newMesh;
+		if (meshCollider != null)
+			meshCollider.sharedMesh = newMesh;
 
 		// Removed only after its pose has been baked into newMesh.
 		Object.DestroyImmediate(skinnedMeshRenderer);

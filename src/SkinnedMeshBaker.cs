@@ -14,23 +14,23 @@ public sealed class SkinnedMeshBaker : MonoBehaviour {
 	[ContextMenu("Bake")]
 	public void Bake ()
 	{
-		bakedObjects.Clear();
-		skinnedMeshRenderers.Clear();
+		// An earlier bake is undone first, so its objects are not left behind unrecorded.
+		Reset();
 
 		// Finds renderers in the whole scene, not just under this object.
 		SkinnedMeshRenderer[] result = FindObjectsOfType(typeof(SkinnedMeshRenderer))
 				as SkinnedMeshRenderer[];
 
-		// Created even when nothing is found, but only recorded and parented in that case, so
-		// Reset does not remove an empty parent.
+		// Created and recorded even when nothing is found, so Reset removes it; parented only when
+		// something is found.
 		GameObject bigParent = new GameObject("bakedParent");
+		bakedObjects.Add(bigParent);
 		if (result.Length > 0)
 		{
 			bigParent.transform.parent        = transform;
 			bigParent.transform.localPosition = Vector3.zero;
 			bigParent.transform.localRotation = Quaternion.identity;
 			bigParent.transform.localScale    = Vector3.one;
-			bakedObjects.Add(bigParent);
 		}
 		for (int i = 0; i < result.Length; i++)
 		{
@@ -50,10 +50,10 @@ public sealed class SkinnedMeshBaker : MonoBehaviour {
 				// World position is composed from this object, the piece offset and the renderer's
 				// parent, with the parent term added after reparenting.
 				subObject.transform.position    = transform.position + subMesh.localPosition;
-				subObject.GetComponent< Renderer >().materials = result[i].GetComponent< Renderer >().materials;
+				subObject.GetComponent< Renderer >().sharedMaterials = result[i].GetComponent< Renderer >().sharedMaterials;
 				subObject.transform.parent  = bigParent.transform;
-				// Needs a parent on the skinned renderer's transform, or the access throws.
-				subObject.transform.position = subObject.transform.position + result[i].transform.parent.position;
+				// The renderer's parent, or the renderer itself when it sits at the scene root.
+				subObject.transform.position = subObject.transform.position + (result[i].transform.parent != null ? result[i].transform.parent : result[i].transform).position;
 				subObject.isStatic = true;
 				bakedObjects.Add(subObject);
 			}

@@ -62,6 +62,15 @@ public class MeshTests : GameTest
 		Assert.Equal(new[] { 4, 4, 3 }, elements.Select(e => e.mesh.vertexCount));
 		Assert.Equal(new Vector3(-0.5f, -0.5f, 0), elements[0].mesh.vertices[0]);
 
+		// A long strip is one piece, walked without a call per triangle (here on a small stack).
+		Mesh strip = new Mesh { vertices = Enumerable.Range(0, 3002).Select(i => new Vector3(i / 2, i % 2, 0)).ToArray(), triangles = Enumerable.Range(0, 3000).SelectMany(i => new[] { i, i + 1, i + 2 }).ToArray() };
+		strip.RecalculateNormals();
+		meshElement_t[] strips = null;
+		var walk = new System.Threading.Thread(() => strips = new MeshElementGroup(strip).meshElements, 256 * 1024);
+		walk.Start();
+		walk.Join();
+		Assert.Equal(3002, strips.Single().mesh.vertexCount);
+
 		Transform scaled = new GameObject().transform;
 		scaled.localScale = new Vector3(2, 2, 2);
 		MeshUtilities.SplitIntoSubmeshes(scaled, Quads(false, 0, 5, 10));
@@ -84,12 +93,17 @@ public class MeshTests : GameTest
 		skinned.bones = new[] { bone, second };
 		skinned.sharedMesh.bindposes = new[] { Matrix4x4.identity, Matrix4x4.identity };
 		skinned.sharedMesh.boneWeights = Enumerable.Repeat(new BoneWeight { weight0 = 0.5f, boneIndex1 = 1, weight1 = 0.5f }, 4).ToArray();
-		Assert.Equal(new Vector3(0, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
+		Assert.Equal(new Vector3(0, 2, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
 		skinned.quality = SkinQuality.Auto;
 		Assert.Equal(new Vector3(2, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
 		QualitySettings.blendWeights = BlendWeights.OneBone;
-		Assert.Equal(new Vector3(0, 1, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
+		Assert.Equal(new Vector3(0, 2, 0), MeshTools.BakeSkinnedMesh(skinned).vertices[0]);
 		QualitySettings.blendWeights = BlendWeights.FourBones;
+
+		skinned.sharedMesh.tangents = new Vector4[0];
+		Mesh untangented = MeshTools.BakeSkinnedMesh(skinned);
+		Assert.Equal(new Vector3(2, 1, 0), untangented.vertices[0]);
+		Assert.Empty(untangented.tangents);
 	}
 
 	[Fact]
@@ -101,6 +115,7 @@ public class MeshTests : GameTest
 		skinned.transform.parent.position = new Vector3(0, 0, 3);
 		SkinnedMeshBaker baker = Make<SkinnedMeshBaker>();
 		baker.Bake();
+		baker.Bake();
 		Transform baked = baker.transform.GetChild(0);
 		Assert.Equal("bakedParent", baked.name);
 		Assert.Equal(new Vector3(0.5f, 2.5f, 0), baked.GetChild(0).position);
@@ -110,6 +125,10 @@ public class MeshTests : GameTest
 		baker.Reset();
 		Assert.True(skinned.enabled);
 		Assert.Equal(0, baker.transform.childCount);
+
+		skinned.transform.parent = null;
+		baker.Bake();
+		Assert.Equal(new Vector3(0.5f, 2.5f, 0), baker.transform.GetChild(0).GetChild(0).position);
 	}
 
 	[Fact]
@@ -125,7 +144,18 @@ public class MeshTests : GameTest
 		Assert.False(skinned.gameObject.activeSelf);
 		Assert.Equal(Vector3.one, filter.transform.localScale);
 		Assert.Equal(2f, MeshUtilities.GlobalScale(skinned.transform)[0, 0]);
+		skinned.transform.parent.localScale = new Vector3(3, 3, 3);
+		Transform tip = new GameObject("tip").transform;
+		tip.parent = skinned.transform;
+		tip.localScale = Vector3.one;
+		Assert.Equal(new[] { 6f, 6f }, new[] { MeshUtilities.GlobalScale(skinned.transform)[0, 0], MeshUtilities.GlobalScale(tip)[0, 0] });
 		Assert.Equal(4, MeshUtilities.Copy(filter.sharedMesh).vertexCount);
+
+		SkinnedMeshRenderer boxed = Skinned(new GameObject("bone").transform);
+		boxed.gameObject.AddComponent<Collider>();
+		MeshFilter boxedFilter = MeshUtilities.InstantiateAllSkinnedMeshRenderersAsMeshFilters(new[] { boxed })[0];
+		Assert.Null(boxedFilter.GetComponent<SkinnedMeshRenderer>());
+		Assert.Null(boxedFilter.GetComponent<MeshCollider>());
 	}
 
 	[Fact]
