@@ -155,7 +155,7 @@ public class StaticBatching
 		// Don't mind the particles as they are not supported at the mo
 		all.RemoveAll(x => x is ParticleRenderer);
 		// The filters run before work is copied. Later, every renderer left in all is destroyed,
-		// even disabled ones that were never merged.
+		// even disabled ones that were never merged, but not one in work that no batch took.
 		all.RemoveAll(x => x is ParticleSystemRenderer);
 
 		// Remove renderers without material
@@ -173,6 +173,9 @@ public class StaticBatching
 		// Disabled, inactive or meshless renderers are not merged, but they stay in all and are
 		// still destroyed later.
 		work.RemoveAll(x => !x.enabled || !x.gameObject.activeInHierarchy || (x is MeshRenderer && (x.GetComponent<MeshFilter>() == null || x.GetComponent<MeshFilter>().sharedMesh == null) || (x is SkinnedMeshRenderer && (x as SkinnedMeshRenderer).sharedMesh == null)));
+
+		// Renderers whose geometry no batch takes (their material's Batch tag is false) are kept
+		List<Renderer> unbuilt = new List<Renderer>(work);
 
 		List<MaterialBatch> materials = new List<MaterialBatch>();
 		foreach(Renderer r in work)
@@ -269,6 +272,7 @@ public class StaticBatching
 							
 							// And add it to our inner mesh builder
 							meshes.Add(meshPart);
+							unbuilt.Remove(r2);
 						}
 						
 					}
@@ -461,8 +465,10 @@ public class StaticBatching
 						
 						ts++;
 					}
+					// Meshes in no sector are built below, without a section suffix
+					m.nameSuffix = string.Empty;
 				}
-				else if(meshes.Count > 0)
+				if(meshes.Count > 0)
 				{
 					m.SortFor2DGame(meshes, transparent);
 					
@@ -506,6 +512,9 @@ public class StaticBatching
 		// Remove all redundant mesh filters and renderes
 		foreach(Renderer r in all)
 		{
+			if(unbuilt.Contains(r))
+				continue;
+
 			// Remove only if we have it 
 			MeshFilter mf = r.GetComponent<MeshFilter>();
 			if(mf)

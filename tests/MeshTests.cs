@@ -167,13 +167,17 @@ public class MeshTests : GameTest
 		Renderer(level.transform, Quads(false, 0), stone, new Vector3(3, 0, 0)).transform.localScale = new Vector3(-1, 1, 1);
 		MeshRenderer animated = Renderer(level.transform, Quads(false, 0), stone, new Vector3(6, 0, 0));
 		animated.gameObject.AddComponent<Animation>();
+		Material unbatched = new Material { name = "Unbatched", color = new Color(1, 0, 0, 1) };
+		unbatched.SetOverrideTag("Batch", "false");
+		MeshRenderer kept = Renderer(level.transform, Quads(false, 0), unbatched, new Vector3(9, 0, 0));
 
 		StaticBatching.CombineMeshes(level, new List<Bounds>(), false, true, false, true);
 
 		Transform holder = level.transform.GetChild(level.transform.childCount - 1);
 		Assert.Equal("_Static_SOLID_Stone", holder.name);
-		Assert.Equal(2, level.transform.childCount);
+		Assert.Equal(3, level.transform.childCount);
 		Assert.True(animated != null && animated.enabled);
+		Assert.True(kept != null && kept.GetComponent<MeshFilter>() != null);
 		Mesh merged = holder.GetChild(0).GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(4, merged.triangles.Length / 3);
 		Vector3[] v = merged.vertices;
@@ -191,12 +195,13 @@ public class MeshTests : GameTest
 		glass.SetOverrideTag("BatchStrip", "normal,uv");
 		glass.SetOverrideTag("BatchFlag", "STATIC_BATCHED");
 		Renderer(level.transform, Quads(false, -3, 2), glass, Vector3.zero);
+		Renderer(level.transform, Quads(false, 0), glass, new Vector3(30, 0, 0));
 		var sectors = new List<Bounds> { new Bounds(new Vector3(-5, 0, 0), new Vector3(10, 10, 10)), new Bounds(new Vector3(5, 0, 0), new Vector3(10, 10, 10)), new Bounds(new Vector3(50, 0, 0), new Vector3(10, 10, 10)) };
 
 		StaticBatching.CombineMeshes(level, sectors, false, false, true, true);
 
 		Transform holder = level.transform.GetChild(0);
-		Assert.Equal(new[] { "MeshBuilder_Section0_0", "MeshBuilder_Section1_0" }, Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).name));
+		Assert.Equal(new[] { "MeshBuilder_Section0_0", "MeshBuilder_Section1_0", "MeshBuilder_0" }, Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).name));
 		Mesh left = holder.GetChild(0).GetComponent<MeshFilter>().sharedMesh;
 		Assert.Empty(left.normals);
 		Assert.Empty(left.uv);
