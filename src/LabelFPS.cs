@@ -14,13 +14,13 @@ public class LabelFPS : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		int num = (int)TimeUtils.fps;
+		int fps = (int)TimeUtils.fps;
 		// The label text is rewritten only when the whole-number FPS changes, which avoids
 		// rebuilding the string every frame.
-		if (num != lastCount)
+		if (fps != lastCount)
 		{
-			label.text = num.ToString();
-			lastCount = num;
+			label.text = fps.ToString();
+			lastCount = fps;
 		}
 	}
 }

@@ -68,18 +68,18 @@ public class MultiplierHUD : MonoBehaviour
 		lastScoreMultiplier = MonoRSCSingleton<ScoreMultiplierHandler, ScoreMultiplierHandler.Creator>.Instance.scoreMultiplier;
 		// The cooldown fraction is reshaped by the curve; the sliders show its complement, so a
 		// curve value of 0.25 gives a slider value of 0.75.
-		float num = coolDownCurve.Evaluate(MonoRSCSingleton<ScoreMultiplierHandler, ScoreMultiplierHandler.Creator>.Instance.cooldownFraction);
+		float coolDownValue = coolDownCurve.Evaluate(MonoRSCSingleton<ScoreMultiplierHandler, ScoreMultiplierHandler.Creator>.Instance.cooldownFraction);
 		if (coolDownAnimation != null)
 		{
-			coolDownAnimation.SetFraction(num);
+			coolDownAnimation.SetFraction(coolDownValue);
 		}
 		if (sliderA != null)
 		{
-			sliderA.value = 1f - num;
+			sliderA.value = 1f - coolDownValue;
 		}
 		if (sliderB != null)
 		{
-			sliderB.value = 1f - num;
+			sliderB.value = 1f - coolDownValue;
 		}
 	}
 

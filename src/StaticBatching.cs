@@ -97,9 +97,9 @@ public class StaticBatching
 	public static void RemoveEmptyTransforms(Transform t)
 	{
 		// Check if we have more components
-		int num = t.gameObject.GetComponents<Component>().Length;
+		int componentCount = t.gameObject.GetComponents<Component>().Length;
 		// Only objects whose sole component is the Transform are candidates for removal.
-		if(num == 1)
+		if(componentCount == 1)
 		{
 			// Check all children
 			int n = t.childCount;
