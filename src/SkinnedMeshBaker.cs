@@ -37,8 +37,8 @@ public sealed class SkinnedMeshBaker : MonoBehaviour {
 			skinnedMeshRenderers.Add(result[i]);
 			// Disabled instead of destroyed so Reset can turn it back on.
 			result[i].enabled = false;
-			Mesh newMesh = new Mesh();
-			MeshUtilities.SkinnedMeshRendererToMesh(result[i], ref newMesh, false);
+			// Unscaled, since SplitIntoSubmeshes applies the renderer's scale.
+			Mesh newMesh = MeshTools.BakeSkinnedMesh(result[i]);
 			SubMesh[] subMeshes = MeshUtilities.SplitIntoSubmeshes(result[i].transform, newMesh);
 
 			for (int j = 0; j < subMeshes.Length; j++)

@@ -129,6 +129,18 @@ public class MeshTests : GameTest
 		skinned.transform.parent = null;
 		baker.Bake();
 		Assert.Equal(new Vector3(0.5f, 2.5f, 0), baker.transform.GetChild(0).GetChild(0).position);
+
+		// A renderer with its own scale 2 (bind pose scaled alike) bakes at its posed size, scaled once.
+		Transform tailBone = new GameObject("tailBone").transform;
+		SkinnedMeshRenderer tail = Skinned(tailBone);
+		tail.transform.localScale = new Vector3(2, 2, 2);
+		tail.transform.parent.position = new Vector3(0, -10, 0);
+		tailBone.parent = tail.transform.parent;
+		tailBone.localPosition = new Vector3(0, 1, 0);
+		tail.sharedMesh.bindposes = new[] { Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(2, 2, 2)) };
+		baker.Bake();
+		Transform piece = baker.transform.GetChild(0).GetChild(1);
+		Assert.Equal(new[] { new Vector3(0, -9, 0), new Vector3(2, -9, 0), new Vector3(2, -7, 0), new Vector3(0, -7, 0) }, piece.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => piece.position + v));
 	}
 
 	[Fact]
